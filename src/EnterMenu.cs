@@ -25,7 +25,7 @@ public class EnterMenu : MonoBehaviour
 
     public MainScreenCamera SceneCam;
 
-    public Market marketGUI;
+    public MarketUI marketGUI;
     public PopUp popup;
 
     public AvatarScreen avatarGUI;
@@ -227,7 +227,7 @@ public class EnterMenu : MonoBehaviour
             holdClosed = true;
         }
 
-        if (marketGUI != null && Market.defaultOpen)
+        if (marketGUI != null && MarketUI.defaultOpen)
         {
             ExitMainMenu(0);
         }

@@ -102,7 +102,7 @@ public class TutorialComplete : MonoBehaviour
 
 	public void leaveGame(GUIElement sender){
 		// This is set before leaving, so the market is open by default on the next screen.
-		Market.defaultOpen = true;
+		MarketUI.defaultOpen = true;
 		CandyCave.LeaveGame();
 	}
 }
