@@ -39,8 +39,7 @@ public class DestructablePointer : MonoBehaviour {
 	public void Show() {
 		isHidden = false;
 		foreach (GameObject segment in segments) {
-			// Show disables segment renderers and Hide enables them.
-			segment.renderer.enabled = false;
+			segment.renderer.enabled = true;
 		}
 		
 		scaler.animation.Play();
@@ -54,7 +53,7 @@ public class DestructablePointer : MonoBehaviour {
 	public void Hide() {
 		isHidden = true;
 		foreach (GameObject segment in segments) {
-			segment.renderer.enabled = true;
+			segment.renderer.enabled = false;
 		}
 		
 		scaler.animation.Stop();

@@ -274,7 +274,7 @@ public class EnterMenu : MonoBehaviour
         }
         else if (marketGUI.open)
         {
-            avatarGUI.EnterAvatarScreen(.2f);
+            avatarGUI.ExitAvatarScreen(.2f);
             ExitMainMenu(.2f);
         }
 
@@ -440,6 +440,7 @@ public class EnterMenu : MonoBehaviour
                         canMove = true;
 
                         avatarHitBox.passthrough = false;
+                        marketHitBox.passthrough = false;
 
                         if (!avatarTutorialSet && !marketTutorialSet)
                         {

@@ -421,6 +421,8 @@ public class EnterMenuUI : MonoBehaviour
 
                 playBtn.TransitionTo(speed, playBtn.fixedPosition + Vector2.up * 0.28f * 2f, -99999f, new EasingDelegate(Easing.Quintic.easeInOut), delegate(GUIElement self) {
                     canMove = true;
+                    avatarHitBox.passthrough = false;
+                    marketHitBox.passthrough = false;
                     if(!avatarTutorialSet && !marketTutorialSet) {
                         waveHitBox.passthrough = false;
                         playBtn.passthrough = false;

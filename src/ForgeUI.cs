@@ -470,7 +470,7 @@ public class ForgeUI : MonoBehaviour {
 		headerText.scale = 0.7f;
 		headerText.FitTextInside(header, 10f, 0.5f);
 
-		notifyBase = GUI.Create("forge-notification-toggle-bar-active.png", "forge-notification-toggle-bar-active", 0, 0, -1);
+		notifyBase = GUI.Create("forge-notification-toggle-bar-active.png", "forge-notification-toggle-bar-active.png", 0, 0, -1);
 		notifyBase.SetParent(forgeBox);
 		notifyBase.SetFixedPosition(0.368f, 0.182f);
 		notifyBase.scale = 1.1f;

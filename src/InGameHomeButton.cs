@@ -115,7 +115,6 @@ public class InGameHomeButton : MonoBehaviour {
 	
 	public void leaveGame(GUIElement sender)
 	{
-		// Loads the scene at build index 1.
-		Application.LoadLevel(1);
+		CandyCave.LeaveGame();
 	}
 }

@@ -82,7 +82,7 @@ public class InGameTopMenuUI : MonoBehaviour
 		topPlayerText.SetFixedPosition (0.062f, 0f);
 		topPlayerText.scale = 1.5f;
 		
-		topSettingsBox = GUI.Create ("settings-button.png", "setting-button.png", 0f, 0f, -1f);
+		topSettingsBox = GUI.Create ("settings-button.png", "settings-button.png", 0f, 0f, -1f);
 		topSettingsBox.SetParent (leftParent);
 		topSettingsBox.SetFixedPosition (topSettingsBox.fixedWidth * 0.5f + 0.01f, topCandyBox.fixedPosition.y);
 		topSettingsBox.scale = 0.9f;
