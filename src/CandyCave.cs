@@ -883,7 +883,7 @@ public class CandyCave : MonoBehaviour {
                     popupPos = 0.62f;
                 }
                 popUp.CurrencyEarned(stats.numEarned, true, 3.0f, popupPos, -150f, null);
-                GameAnalytics.BusinessEvent(sku, "USD", (int)(stats.numSpent * 100));
+                GameAnalytics.BusinessEvent(sku, "USD", Mathf.RoundToInt(stats.numSpent * 100));
             }
         }
         else

@@ -24,7 +24,7 @@ public class ShopKeep : MonoBehaviour
 		{
 			currentAnimation = animation;
 			body.animation.CrossFade("shopkeep_"+animation, 0.4f);
-			duration = body.animation.clip.length;
+			duration = body.animation["shopkeep_"+animation].length;
 			playOnce = once;
 		}
 	}

@@ -14,8 +14,8 @@ public class StateMachine
 	long steps = 0;
 	long target = 0;
 
-	// k is the number of actual steps to take per step() call.
-	float k;
+	// k is the number of steps per second of delay: Step() runs once per fixed step.
+	float k = 1f / Time.fixedDeltaTime;
 	
 	int state;
 	
