@@ -254,6 +254,7 @@ public class CandyCave : MonoBehaviour {
             //Handle Notification Intents here
             String intent = NotificationHelper.GetIntentData("notification_view");
             Debug.Log("INTENT DATA: " + intent);
+            HandleIntentData(intent);
         }
     }
 

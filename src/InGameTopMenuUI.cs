@@ -73,7 +73,7 @@ public class InGameTopMenuUI : MonoBehaviour
 		
 		topPlayerBox = GUI.Create ("player-counter.png", "player-counter.png", 0f, 0f, -1f);
 		topPlayerBox.SetParent (rightParent);
-		topPlayerBox.SetFixedPosition (topLevelBox.position.x, topCandyBox.fixedPosition.y - topPlayerBox.fixedHeight * 0.8f);
+		topPlayerBox.SetFixedPosition (topLevelBox.fixedPosition.x, topCandyBox.fixedPosition.y - topPlayerBox.fixedHeight * 0.8f);
 		topPlayerBox.scale = 0.6f;
 		
 		topPlayerText = GUI.CreateText (CandyCave.instance.players.Count + "");

@@ -1,0 +1,102 @@
+// Stands in for the Unity engine's colour types: Color, Color32 and Gradient.
+using System;
+
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r, g, b, a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+
+		public static Color white { get { return new Color(1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f); } }
+		public static Color red { get { return new Color(1f, 0f, 0f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f); } }
+		public static Color blue { get { return new Color(0f, 0f, 1f); } }
+		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public static Color Lerp(Color a, Color b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
+		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
+		public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
+		public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
+		public static Color operator *(float d, Color a) { return a * d; }
+		public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
+		public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
+		public static bool operator !=(Color a, Color b) { return !(a == b); }
+
+		public override bool Equals(object o) { return o is Color && this == (Color)o; }
+		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+	}
+
+	public struct Color32
+	{
+		public byte r, g, b, a;
+
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32((byte)(Mathf.Clamp01(c.r) * 255f), (byte)(Mathf.Clamp01(c.g) * 255f), (byte)(Mathf.Clamp01(c.b) * 255f), (byte)(Mathf.Clamp01(c.a) * 255f));
+		}
+		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+
+		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+
+	public struct GradientColorKey
+	{
+		public Color color;
+		public float time;
+		public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+	}
+
+	public struct GradientAlphaKey
+	{
+		public float alpha, time;
+		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+	}
+
+	[Serializable]
+	public class Gradient
+	{
+		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
+		{
+			this.colorKeys = colorKeys;
+			this.alphaKeys = alphaKeys;
+		}
+
+		public Color Evaluate(float time)
+		{
+			Color c = colorKeys[colorKeys.Length - 1].color;
+			for (int i = 0; i < colorKeys.Length; i++)
+			{
+				if (time > colorKeys[i].time) continue;
+				c = i == 0 ? colorKeys[0].color : Color.Lerp(colorKeys[i - 1].color, colorKeys[i].color,
+					Mathf.InverseLerp(colorKeys[i - 1].time, colorKeys[i].time, time));
+				break;
+			}
+			c.a = alphaKeys[alphaKeys.Length - 1].alpha;
+			for (int i = 0; i < alphaKeys.Length; i++)
+			{
+				if (time > alphaKeys[i].time) continue;
+				c.a = i == 0 ? alphaKeys[0].alpha : Mathf.Lerp(alphaKeys[i - 1].alpha, alphaKeys[i].alpha,
+					Mathf.InverseLerp(alphaKeys[i - 1].time, alphaKeys[i].time, time));
+				break;
+			}
+			return c;
+		}
+	}
+}

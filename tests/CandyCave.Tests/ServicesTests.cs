@@ -1,0 +1,191 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class ServicesTests
+{
+	static string NewDir()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "cc-services-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	static void StartGame(string dir, bool menu = false)
+	{
+		Driver.Reset();
+		Application.persistentDataPath = dir;
+		if (menu)
+		{
+			Driver.sceneBuilder = Scenes.Build;
+			Driver.LoadScene(5);
+		}
+		else
+		{
+			new GameObject("CandyCave").AddComponent<CandyCave>();
+		}
+		Driver.Run(1f);
+	}
+
+	static bool Shows(string key)
+	{
+		string text = (string)GUI.LocalStringData(key)["text"];
+		return GUI.Describe().Split('\n').Any(line => line.StartsWith(text));
+	}
+
+	[Fact]
+	public void StartUpSendsAnalyticsAndInstallsOnlyOnce()
+	{
+		string dir = NewDir();
+		StartGame(dir);
+		string guid = CandyCave.instance.identity.GetGUID();
+		Driver.Quit();
+		StartGame(dir);
+
+		string[] lines = File.ReadAllLines(dir + "/analytics.txt");
+		Assert.All(lines, l => Assert.Contains("\t" + guid + "\tv1011\t", l));
+		Assert.Single(lines, l => l.StartsWith("design") && l.Contains("\tinstalls\t1\t"));
+		Assert.Single(lines, l => l.StartsWith("user\t"));
+		Assert.Equal(2, lines.Count(l => l.Contains("\tGameStart\t")));
+	}
+
+	[Fact]
+	public void BankPurchaseIsUnpaidUnlessTheStorePays()
+	{
+		StartGame(NewDir());
+		int gems = CandyCave.instance.identity.GetGems();
+
+		CandyCave.InitiateInAppPurchase("1.gems");
+		Assert.Equal(gems, CandyCave.instance.identity.GetGems());
+		Assert.True(CandyCave.CanStartPurchase());
+
+		InAppBillingHelper.PaidPurchaseForTest("2.gems");
+		Driver.Run(1f);
+		Assert.Equal(gems + 300, CandyCave.instance.identity.GetGems());
+		Assert.True(Shows("EARNED_GEMS"));
+		Assert.True(CandyCave.CanStartPurchase());
+	}
+
+	[Fact]
+	public void FreeGemsOncePerMinuteAndNoVideoService()
+	{
+		StartGame(NewDir());
+		int gems = CandyCave.instance.identity.GetGems();
+		CandyCave.lastGetFreeGems = 0;
+
+		Assert.True(CandyCave.CanGetFreeGems());
+		Assert.Equal(10, CandyCave.EarnFreeGems());
+		Assert.Equal(gems + 10, CandyCave.instance.identity.GetGems());
+		Driver.Run(58f);
+		Assert.False(CandyCave.CanGetFreeGems());
+		Driver.Run(3f);
+		Assert.True(CandyCave.CanGetFreeGems());
+
+		CandyCave.ShowVideoAd();
+		Driver.Run(1f);
+		Assert.True(Shows("VIDEO_SERVICE_NA"));
+	}
+
+	[Fact]
+	public void CachedNewerVersionShowsUpdate()
+	{
+		string dir = NewDir();
+		File.WriteAllText(dir + "/current_version.txt", "1012");
+		StartGame(dir, true);
+		Assert.True(Shows("UPDATE_BLURB"));
+		Assert.False(Shows("MULTIPLAYER_BLURB"));
+		Thread.Sleep(1000); // the version server cannot be reached
+		Assert.Equal(1012, CandyCave.latestVersion);
+	}
+
+	[Fact]
+	public void RateAndMultiplayerPromptsShowOnce()
+	{
+		string dir = NewDir();
+		StartGame(dir);
+		Identity identity = CandyCave.instance.identity;
+
+		identity.SetCheckpoint(20);
+		Assert.False(CandyCave.RateIfNeeded());
+		CandyCave.MultiplayerPrompt();
+		identity.SetCheckpoint(30);
+		CandyCave.RateIfNeeded();
+		Driver.Run(1f);
+		Assert.True(Shows("MULTIPLAYER_BLURB"));
+		Assert.True(Shows("LIKE_GAME_BLURB"));
+
+		Driver.Quit();
+		StartGame(dir);
+		CandyCave.RateIfNeeded();
+		CandyCave.MultiplayerPrompt();
+		Driver.Run(1f);
+		Assert.False(Shows("MULTIPLAYER_BLURB"));
+		Assert.False(Shows("LIKE_GAME_BLURB"));
+	}
+
+	[Fact]
+	public void BackButtonRunsHandlerOnceThenQuits()
+	{
+		StartGame(NewDir());
+		int runs = 0;
+		CandyCave.SetOnBackButton(e => runs++);
+		CandyCave.DisableBackButton();
+		Driver.KeyDown(KeyCode.Escape);
+		Driver.Frame();
+		Assert.Equal(0, runs);
+		Assert.False(Application.isQuitting);
+
+		CandyCave.EnableBackButton();
+		Driver.KeyDown(KeyCode.Escape);
+		Driver.Frame();
+		Assert.Equal(1, runs);
+		Assert.False(Application.isQuitting);
+
+		Driver.KeyDown(KeyCode.Escape);
+		Driver.Frame();
+		Assert.Equal(1, runs);
+		Assert.True(Application.isQuitting);
+	}
+
+	[Fact]
+	public void PauseResumeAndQuitSaveAndRebindBilling()
+	{
+		string dir = NewDir();
+		StartGame(dir);
+		SocialHelper.instance = new SocialHelper(); // Init keeps the first test's folder
+		int gems = CandyCave.instance.identity.GetGems();
+		Assert.True(InAppBillingHelper.connected);
+
+		CandyCave.EarnGems(5);
+		CandyCave.AddToEnemyDefeatedStat(1);
+		int defeated = SocialHelper.GetAchievementData("EnemiesDefeated");
+		Driver.Pause(true);
+		Assert.False(InAppBillingHelper.connected);
+		Assert.Equal(gems + 5, new Identity(true).GetGems());
+		SocialHelper.TrackAchievementData("EnemiesDefeated", 5);
+		SocialHelper.instance.Load();
+		Assert.Equal(defeated, SocialHelper.GetAchievementData("EnemiesDefeated"));
+
+		Driver.Pause(false);
+		Assert.True(InAppBillingHelper.connected);
+
+		CandyCave.EarnGems(7);
+		Driver.Quit();
+		Assert.False(InAppBillingHelper.connected);
+		Assert.Equal(gems + 12, new Identity(true).GetGems());
+	}
+
+	[Fact]
+	public void ForgeIntentOpensTheForge()
+	{
+		StartGame(NewDir(), true);
+		Assert.False(ForgeUI.instance.showing);
+
+		CandyCave.HandleIntentData("forge");
+		Driver.Run(1f);
+		Assert.True(ForgeUI.instance.showing);
+	}
+}
