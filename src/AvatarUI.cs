@@ -842,7 +842,7 @@ public class AvatarUI : MonoBehaviour {
 				specialHair = true;
 			}
 			
-			// oldHair keeps its previous value when no hair is equipped now.
+			oldHair = null;
 			foreach (InventoryItem i in plrInv.plrInvBtns.inventory.GetEquippedArmor()) {
 				if(i.description.armorType == ArmorType.Hair) {
 					oldHair = i;
@@ -973,12 +973,14 @@ public class AvatarUI : MonoBehaviour {
 			if(oldHair != null)
 			{
 				player.Attach(oldHair);
-				plrInv.btnDict[newHair].passthrough = false;
-				plrInv.btnDict[newHair].hidden = false;
-				plrInv.btnDict[newHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = false;
-				
-				newHair.tint = oldColor;
+			} else {
+				player.Detach(ArmorType.Hair);
 			}
+			plrInv.btnDict[newHair].passthrough = false;
+			plrInv.btnDict[newHair].hidden = false;
+			plrInv.btnDict[newHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = false;
+			
+			newHair.tint = oldColor;
 			
 			DestroyTonicUI();
 		}

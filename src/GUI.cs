@@ -223,6 +223,14 @@ public static class GUI {
 				front = e;
 			}
 		}
+		// A label with no handler of its own hands the touch to the button it sits on.
+		while(front != null && front.isText && !front.HasHandlers() && front.transform.parent != null) {
+			GUIElement button = front.transform.parent.GetComponent<GUIElement>();
+			if(button == null || button.image == null || button.hidden || button.passthrough) {
+				break;
+			}
+			front = button;
+		}
 		return front;
 	}
 }

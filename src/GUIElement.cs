@@ -336,6 +336,10 @@ public class GUIElement : MonoBehaviour {
 		return null;
 	}
 
+	internal bool HasHandlers() {
+		return onTouchUpInside != null || onTouchDownInside != null;
+	}
+
 	internal void TouchDown() {
 		pressed = true;
 		if(onTouchDownInside != null) {
