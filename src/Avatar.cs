@@ -22,6 +22,8 @@ public class Avatar : MonoBehaviour {
 		body = Part("body", transform).gameObject;
 		if (body.animation == null) {
 			body.AddComponent<Animation>();
+		}
+		if (body.renderer == null) {
 			AddRenderer(body);
 		}
 		rightHand = Part("rightHand", body.transform);

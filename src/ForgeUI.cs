@@ -30,6 +30,7 @@ public class ForgeUI : MonoBehaviour {
 	private Dictionary<string, ForgeRecipeSetUI> recipeSetUIs;
 	private Dictionary<ForgeTask, ForgeTaskUI> forgeUILookup;
 	private GUIElement[] overviewTasks;
+	private bool[] overviewShrinking = new bool[Forge.MAX_FORGE];
 	
 	private InventoryItem inputItem;
 	private static UnityEngine.Color red = new UnityEngine.Color(254f / 255f, 85f / 255f, 85f / 255f);
@@ -388,7 +389,7 @@ public class ForgeUI : MonoBehaviour {
 		// While always-notify is on, the bell shows as active and lets touches pass through, so it
 		// cannot be toggled off per task.
 		notifyToggle.passthrough = CandyCave.instance.identity.GetShouldAlwaysNotify();
-		notifyToggle.SetToggleState(CandyCave.instance.identity.GetShouldAlwaysNotify());
+		notifyToggle.SetToggleState(CandyCave.instance.identity.GetShouldAlwaysNotify() || task.notificationSet);
 
 
 		// hide collect b/c task isn't done
@@ -1116,6 +1117,7 @@ public class ForgeUI : MonoBehaviour {
 	private void UpdateTaskOverview() {
 		for(int i = 0; i < Forge.MAX_FORGE; i++) {
 			if(forge.itemsBeingForged[i] != null) {
+				overviewShrinking[i] = false;
 				if(overviewTasks[i].hidden) {
 					overviewTasks[i].hidden = false;
 					GUIElement elem = overviewTasks[i];
@@ -1128,10 +1130,9 @@ public class ForgeUI : MonoBehaviour {
 				} else {
 					overviewTasks[i].SetColor(PopUp.orange);
 				}
-			} else {
+			} else if(!overviewShrinking[i]) {
+				overviewShrinking[i] = true;
 				GUIElement elem = overviewTasks[i];
-				// This shrink also starts every frame while the slot is empty, whether or not the
-				// dot is already hidden.
 				GUIElementEffects.ScaleUpShrink(elem, 0.8f, 0.8f, delegate() {
 					elem.hidden = true;
 				});
@@ -1410,6 +1411,7 @@ public class ForgeUI : MonoBehaviour {
 			collectButton.hidden = isHidden;
 			collectText.hidden = isHidden;
 			diamond.hidden = !isHidden;
+			diamond.transform.GetChild(0).GetComponent<GUIElement>().hidden = !isHidden;
 			notify.hidden = !isHidden;
 		}
 

@@ -223,13 +223,12 @@ public static class GUI {
 				front = e;
 			}
 		}
-		// A label with no handler of its own hands the touch to the button it sits on.
-		while(front != null && front.isText && !front.HasHandlers() && front.transform.parent != null) {
-			GUIElement button = front.transform.parent.GetComponent<GUIElement>();
-			if(button == null || button.image == null || button.hidden || button.passthrough) {
-				break;
+		// A label (or a label's shadow) with no handler of its own hands the touch to the button it sits on.
+		for(GUIElement e = front; e != null && e.isText && !e.HasHandlers() && e.transform.parent != null; ) {
+			e = e.transform.parent.GetComponent<GUIElement>();
+			if(e != null && !e.isText && e.image != null && !e.hidden && !e.passthrough) {
+				front = e;
 			}
-			front = button;
 		}
 		return front;
 	}

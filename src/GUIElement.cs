@@ -291,17 +291,16 @@ public class GUIElement : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Measures the children so SetScrollPosition can run from the top row (0) to the bottom (1).
+	/// Measures the shown content so SetScrollPosition can run from the top row (0) to the bottom (1).
 	/// </summary>
 	public void CalculateScrollBounds() {
 		float top = float.MinValue, bottom = float.MaxValue;
-		for(int i = 0; i < transform.childCount; i++) {
-			Transform child = transform.GetChild(i);
-			GUIElement e = child.GetComponent<GUIElement>();
-			if(e != null) {
-				float half = e.LocalSize().y * child.localScale.y / 2f;
-				top = Mathf.Max(top, child.localPosition.y + half);
-				bottom = Mathf.Min(bottom, child.localPosition.y - half);
+		foreach(GUIElement e in GetComponentsInChildren<GUIElement>()) {
+			if(e != this && !e.hidden) {
+				Vector2 min, max;
+				e.WorldRect(out min, out max);
+				top = Mathf.Max(top, transform.InverseTransformPoint(max).y);
+				bottom = Mathf.Min(bottom, transform.InverseTransformPoint(min).y);
 			}
 		}
 		float view = scrollRegion.LocalSize().y;

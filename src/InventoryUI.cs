@@ -67,7 +67,8 @@ public class InventoryUI : MonoBehaviour {
 		bottom.SetParent(panel);
 		inventoryBox = GUI.CreateContainer(0f, 0f, 0f);
 		inventoryBox.SetParent(bottom);
-		inventoryBox.SetFixedPosition(0f, rowHeight * 0.6f);
+		// Row 0 stands on the bottom edge and row 1 starts just under it.
+		inventoryBox.SetFixedPosition(0f, rowHeight * 0.5f);
 		inventoryMover = GUI.CreateContainer(0f, 0f, -1f);
 		inventoryMover.SetParent(inventoryBox);
 		inventoryMover.SetFixedPosition(0f, 0f);
@@ -76,7 +77,8 @@ public class InventoryUI : MonoBehaviour {
 		bottomLeft.SetParent(panel);
 		invButtonBox = GUI.Create("inventory-button-base.png", "inventory-button-base.png", 0f, 0f, -1f);
 		invButtonBox.SetParent(bottomLeft);
-		invButtonBox.SetFixedPosition(invButtonBox.fixedWidth * 0.5f, rowHeight * 1.1f + invButtonBox.fixedHeight * 0.5f);
+		// In the bottom corner, below the home buttons that screens put at the left edge.
+		invButtonBox.SetFixedPosition(invButtonBox.fixedWidth * 0.5f, invButtonBox.fixedHeight * 0.5f);
 		invButton = GUI.Create("inventory-icon.png", "inventory-icon-depressed.png", 0f, 0f, -1f);
 		invButton.SetParent(invButtonBox);
 		invButton.SetFixedPosition(0f, 0f);
@@ -113,6 +115,11 @@ public class InventoryUI : MonoBehaviour {
 		// Added here, not in Awake: loading a level clears CandyCave's events after the scene is built.
 		CandyCave.onPickup.AddListener(delegate(InventoryItem picked) {
 			foreach (InventoryItem item in plrInvBtns.inventory.inventory) {
+				// A stack that grew is built again with its new count.
+				if (item.id == picked.id && btnDict.ContainsKey(item)) {
+					Destroy(btnDict[item].gameObject);
+					btnDict.Remove(item);
+				}
 				AddButton(item);
 			}
 		});

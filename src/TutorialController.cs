@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Runs the tutorial level (scene 4): finishing its level shows the tutorial-complete screen.
@@ -12,6 +13,14 @@ public class TutorialController : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+	}
+
+	IEnumerator Start()
+	{
+		// The top bar shows the level once its listeners are in, one frame after its Start.
+		yield return null;
+		yield return null;
+		CandyCave.LevelUp(CandyCave.world.level);
 	}
 
 	public void LevelChange()

@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class CoreTests
 {
 	[Fact]
 	public void SocialHelperEarnsAnAchievementOnceAndReadsItBackAfterARestart()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "cc-social-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
+		string dir = NewDataPath();
 		CandyCave.persistentDataPath = dir;
 		string file = dir + "/social.hex";
 		SocialHelper.Init();

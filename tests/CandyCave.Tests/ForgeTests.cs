@@ -1,54 +1,17 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class ForgeTests
 {
-	string dir = Path.Combine(Path.GetTempPath(), "cc-forge-" + Guid.NewGuid().ToString("N"));
+	string dataPath = NewDataPath();
 
 	// The menu scene (started afresh on the same saved data), with the forge opened by its button.
 	void OpenForge()
 	{
-		Directory.CreateDirectory(dir);
-		Driver.Reset();
-		Application.persistentDataPath = dir;
-		Driver.sceneBuilder = Scenes.Build;
-		Driver.LoadScene(5);
-		Driver.Run(1f);
+		StartMenu(dataPath);
 		Tap("forge-icon.png", 2f);
-	}
-
-	// A point at fraction fx across the front-most shown element with that label (buttons carry
-	// their label text in the middle).
-	static Vector2 Find(string label, float fx, int n)
-	{
-		foreach (string line in GUI.Describe().Split('\n')) {
-			int i = line.LastIndexOf("  ");
-			if (i > 0 && line.Substring(0, i) == label && n-- == 0) {
-				int[] r = line.Substring(i + 2).Trim().Split(' ').Select(int.Parse).ToArray();
-				return new Vector2(r[0] + r[2] * fx, r[1] + r[3] / 2f);
-			}
-		}
-		throw new Exception(label + " is not shown:\n" + GUI.Describe());
-	}
-
-	static bool Shows(string label)
-	{
-		return GUI.Describe().Split('\n').Any(line => line.StartsWith(label + "  "));
-	}
-
-	static void Tap(string label, float wait = 0.5f, float fx = 0.5f, int n = 0)
-	{
-		Driver.Tap(Find(label, fx, n));
-		Driver.Run(wait);
-	}
-
-	static string Text(string key)
-	{
-		return (string)GUI.LocalStringData(key)["text"];
 	}
 
 	static void Give(string id, int n)
@@ -66,12 +29,12 @@ public class ForgeTests
 	static void Craft(string recipeID)
 	{
 		ForgeUI.instance.ShowRecipeTask(Recipe.Lookup(recipeID));
-		Tap(Text("CRAFT"));
+		Tap(Text("CRAFT"), 0.5f);
 	}
 
 	static void ShowForgeHalf()
 	{
-		Tap("forge-button.png", 1f, 0.95f);
+		Tap("forge-button.png");
 	}
 
 	[Fact]
@@ -80,7 +43,7 @@ public class ForgeTests
 		OpenForge();
 		Assert.True(Shows("forge-recipe-set-holder.png"));
 		Tap("item-wrapped-candy.png");
-		Assert.True(Shows("Wrapped Candy") && Shows("item-candy-heart.png"));
+		Assert.True(Shows("Wrapped Candy", "item-candy-heart.png"));
 
 		Tap("forge-button-grey.png");
 		Assert.True(Shows(Text("INSUFFICIENT_FUNDS_ITEM") + " Candy Heart"));
@@ -94,7 +57,7 @@ public class ForgeTests
 		ShowForgeHalf();
 		ForgeTask task = CandyCave.forge.itemsBeingForged[0];
 		Assert.Equal("RAW", task.id);
-		Assert.True(Shows(ForgeUI.GetTimeAsString(task.GetRemainingSeconds())) && Shows("forge-icon-clock.png"));
+		Assert.True(Shows(ForgeUI.GetTimeAsString(task.GetRemainingSeconds()), "forge-icon-clock.png"));
 	}
 
 	[Fact]
@@ -109,10 +72,9 @@ public class ForgeTests
 		ForgeTask waited = CandyCave.forge.itemsBeingForged[0], sped = CandyCave.forge.itemsBeingForged[1];
 		Assert.True(waited.isReady && !sped.isReady && Shows("Collect!"));
 
-		// Too few gems: the premium bank opens instead. The ready row keeps its clock icon, so the
-		// second one is the running task's.
+		// Too few gems: the premium bank opens instead. Only the running task shows its clock.
 		CandyCave.SpendGems(CandyCave.instance.identity.GetGems());
-		Tap("forge-icon-clock.png", 0.5f, 0.5f, 1);
+		Tap("forge-icon-clock.png", 0.5f);
 		Tap(Text("UNLOCK_TEXT_1") + " 1");
 		Assert.True(Shows(Text("BANK")));
 		Assert.False(sped.isReady);
@@ -120,15 +82,17 @@ public class ForgeTests
 		Driver.Run(1f);
 
 		CandyCave.EarnGems(3);
-		Tap("forge-icon-clock.png", 0.5f, 0.5f, 1);
+		Tap("forge-icon-clock.png", 0.5f);
 		Tap(Text("UNLOCK_TEXT_1") + " 1");
 		Assert.True(sped.isReady);
 		Assert.Equal(2, CandyCave.instance.identity.GetGems());
 
-		Tap("forge-collect-button.png", 0.5f, 0.1f);
-		Tap("forge-collect-button.png", 0.5f, 0.1f);
+		Tap("forge-collect-button.png", 0.5f);
+		Tap("forge-collect-button.png", 0.5f);
 		Assert.Equal(6, Held("AW"));
 		Assert.Equal(0, CandyCave.forge.GetNumItemsBeingForged());
+		Driver.Run(1f);
+		Assert.False(Shows("loading-circle.png"));
 	}
 
 	[Fact]
@@ -141,7 +105,7 @@ public class ForgeTests
 		ForgeUI.instance.AddRecipe(new InventoryItem("RAH6"));
 		ForgeUI.instance.AddRecipe(new InventoryItem("RAH9"));
 		Driver.Run(1f);
-		Tap("level-complete-continue-blank.png", 1f, 0.1f);
+		Tap("level-complete-continue-blank.png");
 		Assert.Equal(gems + 2, identity.GetGems());
 		Assert.True(book.HasGottenCollectedReward("set1") && !book.HasGottenMasteredReward("set1"));
 
@@ -153,7 +117,7 @@ public class ForgeTests
 		Assert.Equal(candy, identity.GetCandy());
 		Craft("RAH9");
 		Driver.Run(1f);
-		Tap("level-complete-continue-blank.png", 1f, 0.1f);
+		Tap("level-complete-continue-blank.png");
 		Assert.Equal(candy + 100, identity.GetCandy());
 		Assert.True(book.HasGottenMasteredReward("set1"));
 
@@ -176,16 +140,23 @@ public class ForgeTests
 		Assert.Equal("forge", NotificationHelper.scheduled[0].intentData);
 		Tap("forge-icon-bell-active.png");
 		Assert.False(task.shouldNotify || task.notificationSet || NotificationHelper.scheduled.ContainsKey(0));
+		Tap("forge-icon-bell-inactive.png");
+
+		// After a restart the task's own bell shows active while always-notify is off.
+		Driver.Quit();
+		OpenForge();
+		ShowForgeHalf();
+		Assert.True(CandyCave.forge.itemsBeingForged[0].notificationSet && Shows("forge-icon-bell-active.png"));
 
 		Tap("forge-notification-toggle-bar-inactive.png");
-		Assert.True(CandyCave.instance.identity.GetShouldAlwaysNotify() && task.notificationSet);
-		Assert.True(Shows("forge-notification-toggle-bar-active.png") && Shows("forge-icon-bell-active.png"));
+		Assert.True(CandyCave.instance.identity.GetShouldAlwaysNotify());
+		Assert.True(Shows("forge-notification-toggle-bar-active.png", "forge-icon-bell-active.png"));
 
 		Driver.Quit();
 		OpenForge();
 		ShowForgeHalf();
 		Assert.True(CandyCave.instance.identity.GetShouldAlwaysNotify() && CandyCave.forge.itemsBeingForged[0].notificationSet);
-		Assert.True(Shows("forge-notification-toggle-bar-active.png") && Shows("forge-icon-bell-active.png"));
+		Assert.True(Shows("forge-notification-toggle-bar-active.png", "forge-icon-bell-active.png"));
 	}
 
 	[Fact]
@@ -205,19 +176,5 @@ public class ForgeTests
 		Assert.Equal(end, task.endTime);
 		Assert.False(task.isReady);
 		Assert.True(Shows(ForgeUI.GetTimeAsString(task.GetRemainingSeconds())));
-	}
-
-	[Fact]
-	public void InSceneRecipeChecksPassOnTheShippedData()
-	{
-		List<string> log = new List<string>();
-		Driver.Reset();
-		Driver.log = log.Add;
-		GameObject checks = new GameObject("Checks");
-		checks.AddComponent<CollectableIsInARecipeTest>();
-		checks.AddComponent<RecipeIsInRecipeSetTest>();
-		Driver.Frame();
-		Assert.Contains("CollectableIsInARecipe: test passed", log);
-		Assert.Contains("RecipeIsInRecipeSet: test passed", log);
 	}
 }

@@ -1,64 +1,17 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class LevelTests
 {
-	List<string> log = new List<string>();
-
-	// The menu scene starts the game (its CandyCave object), then "tap to play" loads level n.
-	void Play(int n)
+	// The menu scene starts the game (its CandyCave object), then level 2 loads as "tap to play" loads it.
+	static void Play()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "cc-level-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Driver.Reset();
-		Application.persistentDataPath = dir;
-		Driver.log = line => log.Add(line);
-		Driver.sceneBuilder = Scenes.Build;
-		Driver.LoadScene(5);
-		Driver.LoadScene(n);
+		StartMenu(NewDataPath());
+		Driver.LoadScene(2);
 		Driver.Run(0.2f);
-	}
-
-	// A point of the front-most shown GUI element with that label (nearest to near, if given): its
-	// middle, or along its width, where a button's own text does not cover it.
-	static Vector2 Find(string label, Vector2? near = null, float along = 0.5f)
-	{
-		List<Vector2> found = new List<Vector2>();
-		foreach (string line in GUI.Describe().Split('\n')) {
-			int i = line.LastIndexOf("  ");
-			if (i > 0 && line.Substring(0, i) == label) {
-				int[] r = line.Substring(i + 2).Trim().Split(' ').Select(int.Parse).ToArray();
-				found.Add(new Vector2(r[0] + r[2] * along, r[1] + r[3] / 2f));
-			}
-		}
-		Assert.True(found.Count > 0, label + " is not shown:\n" + GUI.Describe());
-		return near == null ? found[0] : found.OrderBy(p => (p - near.Value).magnitude).First();
-	}
-
-	static bool Shows(string label)
-	{
-		return GUI.Describe().Split('\n').Any(line => line.StartsWith(label + "  "));
-	}
-
-	static void AssertShows(params string[] labels)
-	{
-		foreach (string label in labels) {
-			Assert.True(Shows(label), label + " is not shown:\n" + GUI.Describe());
-		}
-	}
-
-	static void Tap(string label, float wait = 0.5f, float along = 0.5f)
-	{
-		Driver.Tap(Find(label, null, along));
-		Driver.Run(wait);
-	}
-
-	static string Text(string key)
-	{
-		return (string)GUI.LocalStringData(key)["text"];
 	}
 
 	static List<CandyCaveServer.Message> Sent(string topic)
@@ -79,14 +32,14 @@ public class LevelTests
 	[Fact]
 	public void TopBarFollowsItsEventsAndItsTogglesKeepTheSettings()
 	{
-		Play(2);
-		AssertShows("1");
+		Play();
+		Assert.True(Shows("1"));
 		CandyCave.EarnCandy(7);
 		CandyCave.EarnGems(3);
 		CandyCave.LevelUp(12);
 		CandyCave.AddPlayer(99, CandyCave.mainPlayer);
 		Driver.Run(1f);
-		AssertShows("7", "3", "12", "2");
+		Assert.True(Shows("7", "3", "12", "2"));
 
 		Tap("settings-button.png");
 		Tap("sound-button.png");
@@ -101,10 +54,9 @@ public class LevelTests
 	[Fact]
 	public void HomeButtonAsksAndGoesBackToTheMenu()
 	{
-		Play(2);
+		Play();
 		Tap("home-icon.png", 1.5f);
-		Driver.Tap(Find("x.png", Find("okay-button.png")));
-		Driver.Run(1.5f);
+		Tap("x.png", 1.5f);
 		Assert.False(Shows("okay-button.png"));
 
 		Tap("home-icon.png", 1.5f);
@@ -116,46 +68,46 @@ public class LevelTests
 	[Fact]
 	public void DebugPanelShowsTheNetworkAndLevelUpBringsTheNextLevel()
 	{
-		Play(2);
-		AssertShows("ID: " + CandyCaveNet.GetNetworkID());
-		AssertShows("LA: True");
+		Play();
+		Assert.True(Shows("ID: " + CandyCaveNet.GetNetworkID()));
+		Assert.True(Shows("LA: True"));
 		CandyCaveNet.instance.Publish("hello", new Map { { "a", 1 } }, false);
-		AssertShows("hello: a=1");
+		Assert.True(Shows("hello: a=1"));
 
 		CandyCave.EarnCandy(4);
 		CandyCave.EarnGems(9);
 		CandyCave.AddToEnemyDefeatedStat(6);
-		Tap("Level Up");
-		AssertShows("4", "6", "5", Text("NEXT_WAYPOINT") + " 5");
+		Tap("Level Up", 0.5f);
+		Assert.True(Shows("4", "6", "5", Text("NEXT_WAYPOINT") + " 5"));
 		Driver.Run(3f);
-		AssertShows("2");
+		Assert.True(Shows("2"));
 		Assert.Equal(1, CandyCave.world.level);
 		Driver.Run(2f);
-		AssertShows("0");
+		Assert.True(Shows("0"));
 		Assert.Equal(2, CandyCave.world.level);
 		Assert.Equal(0, CandyCave.candyEarnedThisLevel);
 		Driver.Run(2f);
 		Assert.False(Shows("death-next-level-screen-blank.png"));
-		AssertShows("2");
+		Assert.True(Shows("2"));
 	}
 
 	[Fact]
 	public void DeathShowsTheRunAndGoesHome()
 	{
-		Play(2);
+		Play();
 		CandyCave.EarnCandy(8);
 		CandyCave.AddToEnemyDefeatedStat(3);
 		CandyCave.OnDeath(CandyCave.mainPlayer.gameObject);
 		Driver.Run(0.5f);
-		AssertShows("8", "3", "1");
-		Tap("level-complete-home-blank.png", 0.1f, 0.1f);
+		Assert.True(Shows("8", "3", "1"));
+		Tap("level-complete-home-blank.png", 0.1f);
 		Assert.Equal(5, Application.loadedLevel);
 	}
 
 	[Fact]
 	public void InSceneChecksPassOnTheShippedData()
 	{
-		Play(2);
+		Play();
 		Assert.Equal(6, log.Count(line => line == "items failed: "));
 		Assert.DoesNotContain(log, line => line.StartsWith("items failed: ") && line != "items failed: ");
 		Assert.Contains("CollectableIsInARecipe: test passed", log);
@@ -165,7 +117,7 @@ public class LevelTests
 	[Fact]
 	public void TutorialLevelCompletesAndEndsBackInTheMenu()
 	{
-		Play(5);
+		StartMenu(NewDataPath());
 		CandyCave.instance.identity.SetCandy(9);
 		CandyCave.StartTutorial();
 		Driver.Frame();
@@ -175,11 +127,11 @@ public class LevelTests
 
 		CandyCave.LevelUp();
 		Driver.Run(0.5f);
-		AssertShows(Text("TutorialCompleteButton"));
+		Assert.True(Shows(Text("TutorialCompleteButton")));
 
 		Tap("settings-button.png");
 		Tap("tutorial-button.png");
-		Tap("level-complete-continue-blank.png", 0.1f, 0.1f);
+		Tap("level-complete-continue-blank.png", 0.1f);
 		Assert.Equal(5, Application.loadedLevel);
 		Assert.Equal(9, CandyCave.instance.identity.GetCandy());
 	}
@@ -202,7 +154,7 @@ public class LevelTests
 	[Fact]
 	public void ChestOpensForItsKeyAndDropsAnItemOrAnEnemy()
 	{
-		Play(2);
+		Play();
 		World world = CandyCave.world;
 		Chest locked = MakeChest(true);
 		locked.AttemptToOpen();
@@ -267,7 +219,7 @@ public class LevelTests
 	[Fact]
 	public void CollectableLandsIsGivenToItsPlayerAndEarnsOneCandy()
 	{
-		Play(2);
+		Play();
 		Collectable hole = MakeCandy(new Vector3(7, 0, 0));
 		hole.SetDestination(Vector3.right, 3f);
 		Assert.Equal(false, hole.Encode()["c"]);
@@ -307,7 +259,7 @@ public class LevelTests
 	[Fact]
 	public void SwitchOnlyEverEngages()
 	{
-		Play(2);
+		Play();
 		Switch lever = new GameObject("Switch").AddComponent<Switch>();
 		lever.body = Animated("Body", "SwitchEngage");
 		lever.bodyGround = Animated("Ground", "SwitchEngageGround");
@@ -344,7 +296,7 @@ public class LevelTests
 	[Fact]
 	public void ShotFliesToItsEnemyAndTheMainPlayersCopyAttacksOnce()
 	{
-		Play(2);
+		Play();
 		Enemy goblin = CandyCave.world.SpawnEnemy(new Vector3(3, 0, 0), "goblin", null, false, 0f);
 		Shot shot = Fire(goblin, true);
 		Shot copy = Fire(goblin, false);
@@ -368,7 +320,7 @@ public class LevelTests
 	[Fact]
 	public void SpellFollowsTheCursorAndHitsEveryEnemyInItsRadiusOnce()
 	{
-		Play(2);
+		Play();
 		World world = CandyCave.world;
 		Enemy near = world.SpawnEnemy(new Vector3(1, 0, 0), "goblin", null, false, 0f);
 		Enemy near2 = world.SpawnEnemy(new Vector3(-1, 0, 0.5f), "goblin", null, false, 0f);
@@ -393,7 +345,7 @@ public class LevelTests
 	[Fact]
 	public void ShopKeepReturnsToIdleAfterAOnceAnimation()
 	{
-		Play(2);
+		Play();
 		GameObject body = Animated("Body", "shopkeep_idle", "shopkeep_wave");
 		body.animation["shopkeep_wave"].clip.length = 3f;
 		GameObject go = new GameObject("ShopKeep");
@@ -413,7 +365,7 @@ public class LevelTests
 	[Fact]
 	public void DestructablePointerSitsOnTheGroundAndShowsAndHides()
 	{
-		Play(2);
+		Play();
 		GameObject go = new GameObject("Pointer");
 		go.SetActive(false);
 		DestructablePointer pointer = go.AddComponent<DestructablePointer>();
@@ -445,7 +397,7 @@ public class LevelTests
 	[Fact]
 	public void CombineChildrenMergesChildMeshesIntoOne()
 	{
-		Play(2);
+		Play();
 		GameObject parent = new GameObject("Rocks");
 		parent.SetActive(false);
 		foreach (Vector3 at in new[] { new Vector3(1, 0, 0), new Vector3(0, 0, 2) }) {

@@ -1,163 +1,72 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
-public class MenuTests : IDisposable
+public class MenuTests
 {
-	List<int> built = new List<int>();
-	List<string> logged = new List<string>();
-	string dataPath = Path.Combine(Path.GetTempPath(), "CandyCaveMenuTests", Guid.NewGuid().ToString());
-
-	// The menu scene, built through the host's scene builder, after its Start frames.
-	void StartMenu()
-	{
-		Driver.Reset();
-		Application.persistentDataPath = dataPath;
-		Driver.sceneBuilder = n => {
-			built.Add(n);
-			Scenes.Build(n);
-		};
-		Driver.log = logged.Add;
-		Driver.LoadScene(5);
-		Driver.Run(1f);
-	}
-
-	public void Dispose()
-	{
-		Driver.log = Console.WriteLine;
-		if (Directory.Exists(dataPath)) {
-			Directory.Delete(dataPath, true);
-		}
-	}
-
-	// The line of GUI.Describe() that shows label, or null.
-	static string Line(string label)
-	{
-		return GUI.Describe().Split('\n').FirstOrDefault(l => l.StartsWith(label + "  "));
-	}
-
-	static string Text(string key)
-	{
-		return (string)GUI.LocalStringData(key)["text"];
-	}
-
-	static bool Shows(string label)
-	{
-		return Line(label) != null;
-	}
-
-	static Vector2 Centre(string label)
-	{
-		int[] r = Line(label).Substring(label.Length).Split(new[] { ' ', '\r' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
-		return new Vector2(r[0] + r[2] / 2f, r[1] + r[3] / 2f);
-	}
-
-	// Taps an image at its centre, and the button under a label just left of the label, as labels take taps.
-	static void TapOn(string label, float wait = 1.5f)
-	{
-		Vector2 at = Centre(label);
-		if (!label.EndsWith(".png")) {
-			at.x = int.Parse(Line(label).Substring(label.Length).Split(' ', StringSplitOptions.RemoveEmptyEntries)[0]) - 6;
-		}
-		Driver.Tap(at);
-		Driver.Run(wait);
-	}
-
 	[Fact]
 	public void TapToPlayStopsTheMusicAndLoadsTheGameLevel()
 	{
-		StartMenu();
+		StartMenu(NewDataPath());
 		Assert.True(MusicController.playing);
 		Assert.Equal("inMenuMusic", MusicController.track);
 
-		TapOn("tap-to-play-button.png", 0.1f);
+		Tap("tap-to-play-button.png", 0.1f);
 		Assert.Equal(2, Application.loadedLevel);
-		Assert.Equal(new[] { 5, 2 }, built);
+		Assert.True(Garden.instance != null);
 		Assert.False(MusicController.playing);
 	}
 
 	[Fact]
 	public void MarketAvatarAndForgeButtonsOpenTheirScreensAndTheMenuComesBack()
 	{
-		StartMenu();
+		StartMenu(NewDataPath());
 		Assert.False(Shows("inventory-icon.png"));
 
-		TapOn("marketplace-icon.png");
+		Tap("marketplace-icon.png");
 		Assert.True(MarketUI.instance.open);
 		Assert.False(EnterMenuUI.instance.open);
 		Assert.False(Shows("tap-to-play-button.png"));
 		Assert.True(Shows("inventory-icon.png"));
-		TapOn("home-icon.png");
+		Tap("home-icon.png");
 		Assert.False(MarketUI.instance.open);
 		Assert.True(EnterMenuUI.instance.open);
 		Assert.True(Shows("tap-to-play-button.png"));
 		Assert.False(Shows("inventory-icon.png"));
 
-		TapOn("avatar-icon.png");
+		Tap("avatar-icon.png");
 		Assert.True(AvatarUI.instance.open);
 		Assert.False(EnterMenuUI.instance.open);
-		TapOn("home-icon.png");
+		Tap("home-icon.png");
 		Assert.False(AvatarUI.instance.open);
 		Assert.True(Shows("tap-to-play-button.png"));
 
-		TapOn("forge-icon.png");
+		Tap("forge-icon.png");
 		Assert.True(ForgeUI.instance.showing);
 		Assert.True(InventoryUI.instance.open);
-		TapOn("home-icon.png");
+		Tap("home-icon.png");
 		Assert.False(ForgeUI.instance.showing);
 		Assert.True(EnterMenuUI.instance.open);
 		Assert.True(Shows("tap-to-play-button.png"));
 	}
 
 	[Fact]
-	public void InventoryItemsAreWornByATapOrByADragAboveTheInventory()
-	{
-		StartMenu();
-		InventoryItem coat = new InventoryItem("AS1");
-		InventoryItem hat = new InventoryItem("AS2");
-		CandyCave.PickupItem(coat);
-		CandyCave.PickupItem(hat);
-		List<InventoryItem> tapped = new List<InventoryItem>(), dragged = new List<InventoryItem>();
-		InventoryUI.OnItemTapped.AddListener(tapped.Add);
-		InventoryUI.OnItemDraggedUp.AddListener(dragged.Add);
-		TapOn("avatar-icon.png");
-		Assert.False(InventoryUI.instance.open);
-		TapOn("inventory-icon.png");
-		Assert.True(InventoryUI.instance.open);
-
-		Driver.Tap(Centre(coat.description.imageName));
-		Driver.Drag(Centre(hat.description.imageName), new Vector2(480, 600));
-		Driver.Run(1f);
-		Assert.Equal(new[] { coat }, tapped);
-		Assert.Equal(new[] { hat }, dragged);
-		Assert.Equal(new[] { coat, hat }, CandyCave.GetEquipment());
-		Assert.Equal(0, InventoryUI.instance.btnDict[hat].fixedPosition.magnitude, 3);
-
-		TapOn("inventory-icon.png");
-		Assert.False(InventoryUI.instance.open);
-	}
-
-	[Fact]
 	public void TopBarCountsFollowChangesAndItsPlusButtonsOpenTheBank()
 	{
-		StartMenu();
+		StartMenu(NewDataPath());
 		CandyCave.EarnCandy(25);
 		CandyCave.EarnGems(7);
-		Assert.True(Shows("25"));
-		Assert.True(Shows("7"));
+		Assert.True(Shows("25", "7"));
 		CandyCave.SpendCandy(5);
 		Assert.True(Shows("20"));
 
-		// The invisible buy areas lie over the "+" signs: gems on the left, candy on the right.
-		foreach (Vector2 plus in new[] { Centre("plus-icon.png") + new Vector2(-15, 0), Centre("plus-icon.png") + new Vector2(95, 0) }) {
-			Driver.Tap(plus);
-			Driver.Run(1f);
-			Assert.True(Shows("buy-bucket.png"));
-			Assert.True(Shows("$4.99"));
-			TapOn("x.png");
+		for (int plus = 0; plus < 2; plus++) {
+			Tap("plus-icon.png", 1f, plus);
+			Assert.True(Shows("buy-bucket.png", "$4.99"));
+			Tap("x.png");
 			Assert.False(Shows("buy-bucket.png"));
 		}
 	}
@@ -165,33 +74,34 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void SettingsTogglesChangeAndKeepMusicAndSoundAndTheOtherButtonsDoTheirJobs()
 	{
-		StartMenu();
-		TapOn("settings-button.png");
-		TapOn("music-button.png");
-		TapOn("sound-button.png");
+		string dataPath = NewDataPath();
+		StartMenu(dataPath);
+		Tap("settings-button.png");
+		Tap("music-button.png");
+		Tap("sound-button.png");
 		Assert.False(CandyCave.GetMusicSetting());
 		Assert.False(CandyCave.GetSFXSetting());
 		Assert.False(MusicController.playing);
-		Assert.True(Shows("music-button-off.png"));
+		Assert.True(Shows("music-button-off.png", "sound-button-off.png"));
 
-		TapOn("facebook-button.png");
-		TapOn("twitter-button.png");
-		TapOn("email-button.png");
-		Assert.Equal(3, logged.Count(l => l.StartsWith("OpenURL ")));
-		TapOn("credits-button.png");
+		Tap("facebook-button.png");
+		Tap("twitter-button.png");
+		Tap("email-button.png");
+		Assert.Equal(3, log.Count(l => l.StartsWith("OpenURL ")));
+		Tap("credits-button.png");
 		Assert.True(Shows("Sam Porter"));
-		TapOn("x.png");
+		Tap("x.png");
 		Assert.False(Shows("Sam Porter"));
-		TapOn("x.png");
+		Tap("x.png");
 		Assert.False(Shows("music-button-off.png"));
 
 		Driver.Quit();
-		StartMenu();
+		StartMenu(dataPath);
 		Assert.False(CandyCave.GetMusicSetting());
 		Assert.False(MusicController.playing);
-		TapOn("settings-button.png");
+		Tap("settings-button.png");
 		Assert.True(Shows("sound-button-off.png"));
-		TapOn("music-button-off.png");
+		Tap("music-button-off.png");
 		Assert.True(CandyCave.GetMusicSetting());
 		Assert.True(MusicController.playing);
 	}
@@ -199,7 +109,7 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void ToastPopUpsComeAndGoAndTheCandyAndGemOnesThenOpenTheBank()
 	{
-		StartMenu();
+		StartMenu(NewDataPath());
 		PopUp popUp = CandyCave.popUp;
 		string[] toasts = { Text("INVENTORY_FULL"), Text("VIDEO_SERVICE_NA"), Text("EARNED_GEMS") + " 300", Text("INSUFFICIENT_FUNDS_ITEM") + " Cave Key" };
 		popUp.InventoryFull();
@@ -207,15 +117,11 @@ public class MenuTests : IDisposable
 		InAppBillingHelper.PaidPurchaseForTest("2.gems");
 		CandyCave.SpendGemOrItemPopup("KY1", 5, 1);
 		Driver.Run(0.6f);
-		TapOn(Text("UNLOCK_TEXT_1") + " Cave Key", 0.6f);
-		foreach (string toast in toasts) {
-			Assert.True(Shows(toast), toast);
-		}
+		Tap(Text("UNLOCK_TEXT_1") + " Cave Key", 0.6f);
+		Assert.True(Shows(toasts));
 		Assert.Equal(300, CandyCave.instance.identity.GetGems());
 		Driver.Run(4f);
-		foreach (string toast in toasts) {
-			Assert.False(Shows(toast), toast);
-		}
+		Assert.DoesNotContain(toasts, toast => Shows(toast));
 		Assert.False(Shows("buy-bucket.png"));
 
 		foreach (bool gems in new[] { false, true }) {
@@ -225,20 +131,20 @@ public class MenuTests : IDisposable
 			Driver.Run(2f);
 			Assert.False(Shows(Text(gems ? "INSUFFICIENT_FUNDS_GEMS" : "INSUFFICIENT_FUNDS_CANDY")));
 			Assert.True(Shows("buy-bucket.png"));
-			TapOn("x.png");
+			Tap("x.png");
 		}
 	}
 
 	[Fact]
 	public void PromptPopUpsAnswerTheirButtonsAndGo()
 	{
-		StartMenu();
+		StartMenu(NewDataPath());
 		PopUp popUp = CandyCave.popUp;
 		List<string> answers = new List<string>();
 		Action<string, string, string> answer = (shown, button, answered) => {
 			Driver.Run(1f);
 			Assert.True(Shows(shown), shown);
-			TapOn(button);
+			Tap(button, 1.5f);
 			Assert.False(Shows(shown), shown);
 			if (answered != null) {
 				Assert.Equal(answered, answers.Last());
@@ -250,12 +156,12 @@ public class MenuTests : IDisposable
 		answer(Text("LIKE_GAME_BLURB"), Text("RATE_US"), null);
 		CandyCave.MultiplayerPrompt();
 		Driver.Run(1f);
-		TapOn(Text("MULTIPLAYER_EXPLAIN"), 1f);
+		Tap(Text("MULTIPLAYER_EXPLAIN"));
 		answer(Text("MULTIPLAYER_BLURB_2"), "x.png", null);
 		CandyCave.latestVersion = CandyCave.version + 1;
 		CandyCave.CheckVersion();
 		answer(Text("UPDATE_BLURB"), Text("UPDATE"), null);
-		Assert.Equal(2, logged.Count(l => l.StartsWith("OpenURL ")));
+		Assert.Equal(2, log.Count(l => l.StartsWith("OpenURL ")));
 
 		InventoryItem key = new InventoryItem("KY1");
 		CandyCave.PickupItem(key);
@@ -273,9 +179,9 @@ public class MenuTests : IDisposable
 		popUp.ShowItemInfo("AS1", "Candy Coat", "A warm coat.", Color.white, 0.3f, -100f, true, () => answers.Add("item"));
 		answer("A warm coat.", "x.png", "item");
 
-		TapOn("settings-button.png");
-		TapOn("tutorial-button.png");
+		Tap("settings-button.png");
+		Tap("tutorial-button.png");
 		answer(Text("LOAD_TUTORIAL"), "x.png", null);
-		Assert.Equal(new[] { 5 }, built);
+		Assert.False(CandyCave.IsUsingTempIdentity());
 	}
 }

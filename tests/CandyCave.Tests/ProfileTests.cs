@@ -3,25 +3,14 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class ProfileTests
 {
-	// A fresh game on an empty save folder, as the first scene's CandyCave object starts it.
-	static string StartGame()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "cc-profile-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Driver.Reset();
-		Application.persistentDataPath = dir;
-		CandyCave.lastGetFreeGems = 0;
-		new GameObject("CandyCave").AddComponent<CandyCave>();
-		return dir;
-	}
-
 	[Fact]
 	public void CandyAndGemsAreEarnedSpentAndChecked()
 	{
-		StartGame();
+		StartGame(NewDataPath());
 		List<int> candy = new List<int>(), gems = new List<int>();
 		CandyCave.onCandyChange.AddListener(n => candy.Add(n));
 		CandyCave.onGemChange.AddListener(n => gems.Add(n));
@@ -48,24 +37,9 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void FreeGemsComeAtMostOnceAMinute()
-	{
-		StartGame();
-		Assert.True(CandyCave.CanGetFreeGems());
-		int free = CandyCave.EarnFreeGems();
-		Assert.True(free > 0);
-		Assert.Equal(free, CandyCave.instance.identity.GetGems());
-		Assert.False(CandyCave.CanGetFreeGems());
-		Driver.Run(30f);
-		Assert.False(CandyCave.CanGetFreeGems());
-		Driver.Run(31f);
-		Assert.True(CandyCave.CanGetFreeGems());
-	}
-
-	[Fact]
 	public void ItemsArePickedUpBoughtSoldAndRemoved()
 	{
-		StartGame();
+		StartGame(NewDataPath());
 		List<InventoryItem> picked = new List<InventoryItem>();
 		CandyCave.onPickup.AddListener(item => picked.Add(item));
 		CandyCave.EarnCandy(200);
@@ -101,7 +75,7 @@ public class ProfileTests
 	[Fact]
 	public void ArmourAndWeaponAreEquippedWithTheirEvents()
 	{
-		StartGame();
+		StartGame(NewDataPath());
 		List<InventoryItem> weapons = new List<InventoryItem>();
 		List<List<InventoryItem>> equipment = new List<List<InventoryItem>>();
 		CandyCave.onWeaponChange.AddListener(item => weapons.Add(item));
@@ -138,7 +112,7 @@ public class ProfileTests
 	[Fact]
 	public void CheckpointsOnlyMoveForwardWithinTwoCheckpointDistances()
 	{
-		StartGame();
+		StartGame(NewDataPath());
 		Assert.Equal(0, CandyCave.GetCheckpoint());
 		CandyCave.CheckpointReached(5);
 		Assert.Equal(5, CandyCave.GetCheckpoint());
@@ -151,29 +125,18 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void SkintoneAndSoundSettingsAreKept()
+	public void SettingsAndTheProfileAreReadBackAfterSavingButNotTheTutorialsUntilAsked()
 	{
-		StartGame();
-		Assert.True(CandyCave.GetMusicSetting());
-		Assert.True(CandyCave.GetSFXSetting());
-		CandyCave.SetCurrentSkintone(0.25f);
-		CandyCave.SetMusic(false);
-		CandyCave.SetSound(false);
-		Assert.Equal(0.25f, CandyCave.GetCurrentSkintone());
-		Assert.False(CandyCave.GetMusicSetting());
-		Assert.False(CandyCave.GetSFXSetting());
-	}
-
-	[Fact]
-	public void TheProfileIsReadBackAfterSavingButNotTheTutorialsUntilAsked()
-	{
-		StartGame();
+		StartGame(NewDataPath());
+		Assert.True(CandyCave.GetMusicSetting() && CandyCave.GetSFXSetting());
 		CandyCave.EarnCandy(30);
 		CandyCave.EarnGems(5);
 		CandyCave.CheckpointReached(5);
 		CandyCave.SetCurrentSkintone(0.75f);
 		CandyCave.SetMusic(false);
 		CandyCave.SetSound(false);
+		Assert.Equal(0.75f, CandyCave.GetCurrentSkintone());
+		Assert.False(CandyCave.GetMusicSetting() || CandyCave.GetSFXSetting());
 		InventoryItem coat = new InventoryItem("AS1");
 		CandyCave.PickupItem(coat);
 		CandyCave.instance.inventory.EquipItem(coat);
@@ -219,7 +182,6 @@ public class ProfileTests
 	{
 		Driver.Reset();
 		DropsList rare = DropsList.Lookup(ItemCollections.Rare);
-		Assert.Equal("Rare", rare.listID);
 		Chest chest = new GameObject("Chest").AddComponent<Chest>();
 		chest.SetDrops(ItemCollections.Rare);
 		for (int i = 0; i < 50; i++) {

@@ -1,45 +1,16 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class ServicesTests
 {
-	static string NewDir()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "cc-services-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		return dir;
-	}
-
-	static void StartGame(string dir, bool menu = false)
-	{
-		Driver.Reset();
-		Application.persistentDataPath = dir;
-		if (menu)
-		{
-			Driver.sceneBuilder = Scenes.Build;
-			Driver.LoadScene(5);
-		}
-		else
-		{
-			new GameObject("CandyCave").AddComponent<CandyCave>();
-		}
-		Driver.Run(1f);
-	}
-
-	static bool Shows(string key)
-	{
-		string text = (string)GUI.LocalStringData(key)["text"];
-		return GUI.Describe().Split('\n').Any(line => line.StartsWith(text));
-	}
-
 	[Fact]
 	public void StartUpSendsAnalyticsAndInstallsOnlyOnce()
 	{
-		string dir = NewDir();
+		string dir = NewDataPath();
 		StartGame(dir);
 		string guid = CandyCave.instance.identity.GetGUID();
 		Driver.Quit();
@@ -55,7 +26,7 @@ public class ServicesTests
 	[Fact]
 	public void BankPurchaseIsUnpaidUnlessTheStorePays()
 	{
-		StartGame(NewDir());
+		StartGame(NewDataPath());
 		int gems = CandyCave.instance.identity.GetGems();
 
 		CandyCave.InitiateInAppPurchase("1.gems");
@@ -65,14 +36,14 @@ public class ServicesTests
 		InAppBillingHelper.PaidPurchaseForTest("2.gems");
 		Driver.Run(1f);
 		Assert.Equal(gems + 300, CandyCave.instance.identity.GetGems());
-		Assert.True(Shows("EARNED_GEMS"));
+		Assert.True(Shows(Text("EARNED_GEMS") + " 300"));
 		Assert.True(CandyCave.CanStartPurchase());
 	}
 
 	[Fact]
 	public void FreeGemsOncePerMinuteAndNoVideoService()
 	{
-		StartGame(NewDir());
+		StartGame(NewDataPath());
 		int gems = CandyCave.instance.identity.GetGems();
 		CandyCave.lastGetFreeGems = 0;
 
@@ -86,17 +57,17 @@ public class ServicesTests
 
 		CandyCave.ShowVideoAd();
 		Driver.Run(1f);
-		Assert.True(Shows("VIDEO_SERVICE_NA"));
+		Assert.True(Shows(Text("VIDEO_SERVICE_NA")));
 	}
 
 	[Fact]
 	public void CachedNewerVersionShowsUpdate()
 	{
-		string dir = NewDir();
+		string dir = NewDataPath();
 		File.WriteAllText(dir + "/current_version.txt", "1012");
-		StartGame(dir, true);
-		Assert.True(Shows("UPDATE_BLURB"));
-		Assert.False(Shows("MULTIPLAYER_BLURB"));
+		StartMenu(dir);
+		Assert.True(Shows(Text("UPDATE_BLURB")));
+		Assert.False(Shows(Text("MULTIPLAYER_BLURB")));
 		Thread.Sleep(1000); // the version server cannot be reached
 		Assert.Equal(1012, CandyCave.latestVersion);
 	}
@@ -104,7 +75,7 @@ public class ServicesTests
 	[Fact]
 	public void RateAndMultiplayerPromptsShowOnce()
 	{
-		string dir = NewDir();
+		string dir = NewDataPath();
 		StartGame(dir);
 		Identity identity = CandyCave.instance.identity;
 
@@ -114,22 +85,22 @@ public class ServicesTests
 		identity.SetCheckpoint(30);
 		CandyCave.RateIfNeeded();
 		Driver.Run(1f);
-		Assert.True(Shows("MULTIPLAYER_BLURB"));
-		Assert.True(Shows("LIKE_GAME_BLURB"));
+		Assert.True(Shows(Text("MULTIPLAYER_BLURB")));
+		Assert.True(Shows(Text("LIKE_GAME_BLURB")));
 
 		Driver.Quit();
 		StartGame(dir);
 		CandyCave.RateIfNeeded();
 		CandyCave.MultiplayerPrompt();
 		Driver.Run(1f);
-		Assert.False(Shows("MULTIPLAYER_BLURB"));
-		Assert.False(Shows("LIKE_GAME_BLURB"));
+		Assert.False(Shows(Text("MULTIPLAYER_BLURB")));
+		Assert.False(Shows(Text("LIKE_GAME_BLURB")));
 	}
 
 	[Fact]
 	public void BackButtonRunsHandlerOnceThenQuits()
 	{
-		StartGame(NewDir());
+		StartGame(NewDataPath());
 		int runs = 0;
 		CandyCave.SetOnBackButton(e => runs++);
 		CandyCave.DisableBackButton();
@@ -153,7 +124,7 @@ public class ServicesTests
 	[Fact]
 	public void PauseResumeAndQuitSaveAndRebindBilling()
 	{
-		string dir = NewDir();
+		string dir = NewDataPath();
 		StartGame(dir);
 		SocialHelper.instance = new SocialHelper(); // Init keeps the first test's folder
 		int gems = CandyCave.instance.identity.GetGems();
@@ -181,7 +152,7 @@ public class ServicesTests
 	[Fact]
 	public void ForgeIntentOpensTheForge()
 	{
-		StartGame(NewDir(), true);
+		StartMenu(NewDataPath());
 		Assert.False(ForgeUI.instance.showing);
 
 		CandyCave.HandleIntentData("forge");
