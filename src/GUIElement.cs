@@ -101,7 +101,7 @@ public class GUIElement : MonoBehaviour {
 	/// The uniform scale; for a text also the largest that FitTextInside may give it.
 	/// </summary>
 	public float scale {
-		get { return transform.localScale.x / factor; }
+		get { return transform.localScale.x / Inherited(); }
 		set {
 			largest = value;
 			SetScale(value);
@@ -121,20 +121,25 @@ public class GUIElement : MonoBehaviour {
 	}
 
 	void SetScale(float s) {
-		transform.localScale = new Vector3(s * factor, s * factor, transform.localScale.z);
+		transform.localScale = new Vector3(s * Inherited(), s * Inherited(), transform.localScale.z);
+	}
+
+	// An image's factor sizes its own art only; a text's is its unit, which its children share.
+	float Inherited() {
+		return isText ? factor : 1f;
 	}
 
 	public float fixedWidth {
-		get { return LocalSize().x * factor; }
+		get { return LocalSize().x * Inherited(); }
 	}
 
 	public float fixedHeight {
-		get { return LocalSize().y * factor; }
+		get { return LocalSize().y * Inherited(); }
 	}
 
 	Vector2 LocalSize() {
 		if(!isText) {
-			return size;
+			return size * factor;
 		}
 		int columns = Columns();
 		return new Vector2(columns * charAspect * lineHeight, columns > 0 ? text.Split('\n').Length * lineHeight : 0f);
