@@ -41,7 +41,13 @@ public class LevelTests
 		Driver.Run(1f);
 		Assert.True(Shows("7", "3", "12", "2"));
 
-		Tap("settings-button.png");
+		// While held, the settings button shows its pressed image; released, it opens the settings.
+		Vector2 settings = Centre("settings-button.png");
+		Driver.Press(settings);
+		Driver.Frame();
+		Assert.True(Shows("settings-button.png"));
+		Driver.Release(settings);
+		Driver.Run(1f);
 		Tap("sound-button.png");
 		Assert.False(CandyCave.GetSFXSetting());
 		Tap("music-button.png");

@@ -36,6 +36,10 @@ public class MenuTests
 		Assert.True(EnterMenuUI.instance.open);
 		Assert.True(Shows("tap-to-play-button.png"));
 		Assert.False(Shows("inventory-icon.png"));
+		// After the animated return, the larger hit box round the icon takes a tap beside it.
+		TapHitBox("marketplace-icon.png");
+		Assert.True(MarketUI.instance.open);
+		Tap("home-icon.png");
 
 		Tap("avatar-icon.png");
 		Assert.True(AvatarUI.instance.open);
@@ -43,6 +47,9 @@ public class MenuTests
 		Tap("home-icon.png");
 		Assert.False(AvatarUI.instance.open);
 		Assert.True(Shows("tap-to-play-button.png"));
+		TapHitBox("avatar-icon.png");
+		Assert.True(AvatarUI.instance.open);
+		Tap("home-icon.png");
 
 		Tap("forge-icon.png");
 		Assert.True(ForgeUI.instance.showing);
@@ -51,6 +58,12 @@ public class MenuTests
 		Assert.False(ForgeUI.instance.showing);
 		Assert.True(EnterMenuUI.instance.open);
 		Assert.True(Shows("tap-to-play-button.png"));
+	}
+
+	static void TapHitBox(string icon)
+	{
+		Driver.Tap(Centre(icon) - new Vector2(0, 37));
+		Driver.Run(1f);
 	}
 
 	[Fact]
