@@ -78,6 +78,13 @@ public class AvatarTests
 		StartMenu(NewDataPath());
 		InventoryItem first = Give("AW3", Color.black);
 		Tap("avatar-icon.png");
+		// With no hair worn, X takes the preview off and gives the tonic back.
+		Tap("item-hair-tonic.png");
+		Assert.NotNull(Part("AW3"));
+		Tap("sell-button-red.png");
+		Assert.Null(Part("AW3"));
+		Assert.True(Shows("item-hair-tonic.png"));
+
 		Tap("item-hair-tonic.png");
 		DragTo("countdown-circle.png", Centre("enter-box.png") - new Vector2(90, 0));
 		Color dyed = Part("AW3").renderer.material.color;

@@ -26,7 +26,8 @@ public class ServicesTests
 	[Fact]
 	public void BankPurchaseIsUnpaidUnlessTheStorePays()
 	{
-		StartGame(NewDataPath());
+		string dir = NewDataPath();
+		StartGame(dir);
 		int gems = CandyCave.instance.identity.GetGems();
 
 		CandyCave.InitiateInAppPurchase("1.gems");
@@ -38,6 +39,10 @@ public class ServicesTests
 		Assert.Equal(gems + 300, CandyCave.instance.identity.GetGems());
 		Assert.True(Shows(Text("EARNED_GEMS") + " 300"));
 		Assert.True(CandyCave.CanStartPurchase());
+
+		// The price goes out in whole cents with the next start's queue.
+		StartGame(dir);
+		Assert.Contains(File.ReadAllLines(dir + "/analytics.txt"), line => line.EndsWith("2.gems\tUSD\t499"));
 	}
 
 	[Fact]
