@@ -37,7 +37,7 @@ public static class Program {
 		switch (a[0]) {
 		case "screen": Console.Write(GUI.Describe()); break;
 		case "tap": Driver.Tap(At(a, 1)); break;
-		case "drag": Drag(At(a, 1), At(a, 3)); break;
+		case "drag": Driver.Drag(At(a, 1), At(a, 3)); break;
 		case "wait": Driver.Run(Number(a[1])); break;
 		case "key":
 			if (a[1] != "escape") {
@@ -51,20 +51,6 @@ public static class Program {
 		case "quit": Application.Quit(); break;
 		default: throw new FormatException();
 		}
-	}
-
-	/// <summary>
-	/// A finger's drag: pressed, moved over half a second, released.
-	/// </summary>
-	static void Drag(Vector2 from, Vector2 to) {
-		Driver.Press(from);
-		Driver.Frame();
-		for (int i = 1; i <= 15; i++) {
-			Driver.MoveTo(Vector2.Lerp(from, to, i / 15f));
-			Driver.Frame();
-		}
-		Driver.Release(to);
-		Driver.Frame();
 	}
 
 	static Vector2 At(string[] a, int i) {

@@ -112,7 +112,7 @@ namespace UnityEngine
 
 		public static void Drag(Vector2 from, Vector2 to)
 		{
-			const int steps = 10;
+			const int steps = 15;
 			Press(from);
 			Frame();
 			for (int i = 1; i <= steps; i++)

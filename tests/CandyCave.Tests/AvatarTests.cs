@@ -132,12 +132,7 @@ public class AvatarTests
 		Assert.True(Shows(Text("T_CLOSE_INV")));
 		Tap("inventory-icon.png");
 		Assert.True(Shows(Text("T_SWIPE_ROTATE")));
-		Driver.Press(new Vector2(300, 300));
-		for (int x = 300; x <= 600; x += 20) {
-			Driver.MoveTo(new Vector2(x, 300));
-			Driver.Frame();
-		}
-		Driver.Release(new Vector2(600, 300));
+		Driver.Drag(new Vector2(300, 300), new Vector2(600, 300));
 		Driver.Run(1f);
 		Assert.True(Shows(Text("T_DRAG_SKINTONE")));
 		DragTo("countdown-circle.png", Centre("enter-box.png") + new Vector2(90, 0));
