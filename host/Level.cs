@@ -82,7 +82,7 @@ public static class Level {
 		GameObject player = Child("Player", level);
 		player.tag = "Player";
 		player.AddComponent<SphereCollider>().isTrigger = true;
-		player.AddComponent<Rigidbody>().isKinematic = true;
+		player.AddComponent<Rigidbody>();
 		player.AddComponent<Player>().isMainPlayer = true;
 
 		return level;

@@ -5,11 +5,11 @@ using System.IO;
 
 /// <summary>
 /// File access and the game's own save format: a small tagged binary list of tables.
-/// Tables come back as Map, lists as List&lt;object&gt;; int, long, float, double, bool and string keep their types.
+/// Tables come back as Map; int, float, double, bool and string keep their types.
 /// </summary>
 public static class CandyCaveFile
 {
-	const byte NULL = 0, INT = 1, LONG = 2, FLOAT = 3, DOUBLE = 4, BOOL = 5, STRING = 6, TABLE = 7, LIST = 8;
+	const byte INT = 1, FLOAT = 3, DOUBLE = 4, BOOL = 5, STRING = 6, TABLE = 7, LIST = 8;
 
 	public static bool Exists(string path)
 	{
@@ -72,14 +72,9 @@ public static class CandyCaveFile
 
 	static void Write(BinaryWriter writer, object value)
 	{
-		if (value == null) {
-			writer.Write(NULL);
-		} else if (value is int) {
+		if (value is int) {
 			writer.Write(INT);
 			writer.Write((int)value);
-		} else if (value is long) {
-			writer.Write(LONG);
-			writer.Write((long)value);
 		} else if (value is float) {
 			writer.Write(FLOAT);
 			writer.Write((float)value);
@@ -116,12 +111,8 @@ public static class CandyCaveFile
 	{
 		byte tag = reader.ReadByte();
 		switch (tag) {
-		case NULL:
-			return null;
 		case INT:
 			return reader.ReadInt32();
-		case LONG:
-			return reader.ReadInt64();
 		case FLOAT:
 			return reader.ReadSingle();
 		case DOUBLE:
@@ -138,13 +129,6 @@ public static class CandyCaveFile
 				table[key] = Read(reader);
 			}
 			return table;
-		case LIST:
-			List<object> list = new List<object>();
-			int count = reader.ReadInt32();
-			for (int i = 0; i < count; i++) {
-				list.Add(Read(reader));
-			}
-			return list;
 		default:
 			throw new InvalidDataException("Unknown tag " + tag);
 		}

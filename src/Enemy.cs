@@ -38,7 +38,7 @@ public class Enemy : Targetable
 		health -= amount;
 		if (IsDead()) {
 			CandyCave.AddToEnemyDefeatedStat(1);
-			if (CandyCave.IsAuthority() && stats.drops.Count > 0) {
+			if (CandyCave.IsAuthority()) {
 				CandyCave.GetWorld().SpawnItem(transform.position, GetDrop());
 			}
 			CandyCave.GetWorld().DestroyActor(this);

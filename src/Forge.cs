@@ -151,7 +151,7 @@ public class Forge {
 	public void NotifyMe(ForgeTask task) {
 		if(!task.notificationSet && !task.isReady) {
 			CandyCave.RequestNotificationPermission();
-			NotificationHelper.Schedule(GetTaskForgeSlot(task), task.endTime, task.recipe.GetRewardItemName(), "forge");
+			NotificationHelper.Schedule(GetTaskForgeSlot(task), task.endTime, "forge");
 			task.notificationSet = true;
 			Save();
 		}

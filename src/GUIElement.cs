@@ -112,7 +112,6 @@ public class GUIElement : MonoBehaviour {
 	/// A base multiplier under scale.
 	/// </summary>
 	public float scaleFactor {
-		get { return factor; }
 		set {
 			float s = scale;
 			factor = value;
@@ -228,7 +227,7 @@ public class GUIElement : MonoBehaviour {
 	/// Sizes the text, up to the scale last set, so it fits inside box less padding (pixels) on
 	/// each side and maxFraction of its height; with wrap it breaks it into the lines that fit largest.
 	/// </summary>
-	public void FitTextInside(GUIElement box, float padding = 0f, float maxFraction = 0.5f, bool wrap = true) {
+	public void FitTextInside(GUIElement box, float padding, float maxFraction = 0.5f, bool wrap = true) {
 		Vector3 boxScale = box.transform.lossyScale;
 		Vector3 parentScale = transform.parent == null ? Vector3.one : transform.parent.lossyScale;
 		if(string.IsNullOrEmpty(text) || parentScale.x == 0f || parentScale.y == 0f) {
@@ -431,7 +430,7 @@ public class GUIElement : MonoBehaviour {
 		if(isText) {
 			string anchor = textAnchor.ToString();
 			min.x = anchor.EndsWith("Left") ? 0f : anchor.EndsWith("Right") ? -w : min.x;
-			min.y = anchor.StartsWith("Upper") ? -h : anchor.StartsWith("Lower") ? 0f : min.y;
+			min.y = anchor.StartsWith("Lower") ? 0f : min.y;
 		}
 		max = new Vector2(min.x + w, min.y + h);
 	}

@@ -1,5 +1,3 @@
-using System.Collections;
-
 public class InAppPurchaseStats {
 	public bool isGems;
 	public int numEarned;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The inventory whose items the inventory panel shows as buttons.
 /// </summary>

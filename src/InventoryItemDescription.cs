@@ -41,7 +41,7 @@ public class InventoryItemDescription
 			d.description = (string)data["description"];
 			d.imageName = (string)data["imageName"];
 			d.prefabName = (string)data["prefabName"];
-			d.cost = data["cost"] == null ? 0 : (int)(float)data["cost"];
+			d.cost = (int)(float)data["cost"];
 			d.type = (ItemType)Enum.Parse(typeof(ItemType), (string)data["type"]);
 			d.armorType = data["armorType"] == null ? ArmorType.None : (ArmorType)Enum.Parse(typeof(ArmorType), (string)data["armorType"]);
 			d.isPremium = data["isPremium"] != null && (bool)data["isPremium"];

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Plays the background music track while the music setting is on. The stand-in makes no sound: it keeps
 /// the track and whether it is playing.

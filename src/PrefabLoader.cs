@@ -70,16 +70,11 @@ public static class PrefabLoader
 	}
 
 	/// <summary>
-	/// An active clone of the named prefab, or null when there is no such prefab.
+	/// An active clone of the named prefab.
 	/// </summary>
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation)
 	{
-		GameObject prefab = LookupPrefab(prefabName);
-		if (prefab == null) {
-			CandyCave.Log("No prefab named " + prefabName);
-			return null;
-		}
-		GameObject clone = (GameObject)Object.Instantiate(prefab, position, rotation);
+		GameObject clone = (GameObject)Object.Instantiate(LookupPrefab(prefabName), position, rotation);
 		clone.SetActive(true);
 		return clone;
 	}

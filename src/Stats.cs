@@ -13,11 +13,8 @@ public class Stats
 	public Stats(Hashtable entry)
 	{
 		health = Convert.ToSingle(entry["health"]);
-		Hashtable table = (Hashtable)entry["drops"];
-		if (table != null) {
-			foreach (DictionaryEntry pair in table) {
-				drops.Add((string)pair.Key, Convert.ToSingle(pair.Value));
-			}
+		foreach (DictionaryEntry pair in (Hashtable)entry["drops"]) {
+			drops.Add((string)pair.Key, Convert.ToSingle(pair.Value));
 		}
 	}
 }

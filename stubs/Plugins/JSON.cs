@@ -55,49 +55,16 @@ namespace JSONEncoderDecoder
 		/// <summary>
 		/// A Hashtable that enumerates its entries in the order they were added.
 		/// </summary>
-		class Table : Hashtable, IEnumerable
+		class Table : Hashtable
 		{
 			ArrayList order = new ArrayList();
 
 			public override object this[object key] {
-				get { return base[key]; }
 				set {
 					if (!ContainsKey(key)) {
 						order.Add(key);
 					}
 					base[key] = value;
-				}
-			}
-
-			public override void Add(object key, object value)
-			{
-				base.Add(key, value);
-				order.Add(key);
-			}
-
-			public override void Remove(object key)
-			{
-				base.Remove(key);
-				order.Remove(key);
-			}
-
-			public override void Clear()
-			{
-				base.Clear();
-				order.Clear();
-			}
-
-			public override ICollection Keys {
-				get { return (ArrayList)order.Clone(); }
-			}
-
-			public override ICollection Values {
-				get {
-					ArrayList values = new ArrayList();
-					foreach (object key in order) {
-						values.Add(base[key]);
-					}
-					return values;
 				}
 			}
 
@@ -108,11 +75,6 @@ namespace JSONEncoderDecoder
 					list.Add(new DictionaryEntry(key, base[key]));
 				}
 				return new Enumerator(list);
-			}
-
-			IEnumerator IEnumerable.GetEnumerator()
-			{
-				return GetEnumerator();
 			}
 		}
 

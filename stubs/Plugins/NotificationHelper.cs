@@ -4,20 +4,15 @@ using System.Collections.Generic;
 public static class NotificationHelper {
 	public class Notification {
 		public double fireTime;
-		public string text;
 		public string intentData;
 	}
 
-	public static bool active;
-	public static bool registered;
 	public static Dictionary<int, Notification> scheduled = new Dictionary<int, Notification>();
 
 	public static void SetActive(bool isActive) {
-		active = isActive;
 	}
 
 	public static void RegisterForNotifications() {
-		registered = true;
 	}
 
 	//No notification opened the game here
@@ -36,10 +31,9 @@ public static class NotificationHelper {
 	}
 
 	//fireTime in CandyCaveNet.GetTime() seconds
-	public static void Schedule(int id, double fireTime, string text, string intentData) {
+	public static void Schedule(int id, double fireTime, string intentData) {
 		Notification notification = new Notification();
 		notification.fireTime = fireTime;
-		notification.text = text;
 		notification.intentData = intentData;
 		scheduled[id] = notification;
 	}

@@ -4,25 +4,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2 }
 
 	public class AnimationClip : Object
 	{
 		public float length;
-		public WrapMode wrapMode;
 	}
 
 	public class AnimationState
 	{
 		public string name;
 		public AnimationClip clip;
-		public float speed = 1f;
 		public WrapMode wrapMode;
-		public bool enabled;
 		float startTime;
 
 		public float length { get { return clip.length; } }
-		public float time { get { return (Time.time - startTime) * speed; } set { startTime = Time.time - value / speed; } }
+		public float time { get { return Time.time - startTime; } set { startTime = Time.time - value; } }
 	}
 
 	public class Animation : Behaviour
@@ -53,7 +50,7 @@ namespace UnityEngine
 				if (states.TryGetValue(name, out s)) return s;
 				AnimationClip c = GetClip(name);
 				if (c == null) return null;
-				s = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode != WrapMode.Default ? c.wrapMode : mode };
+				s = new AnimationState { name = name, clip = c, wrapMode = mode };
 				states[name] = s;
 				return s;
 			}
@@ -87,9 +84,7 @@ namespace UnityEngine
 				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
 				return false;
 			}
-			if (current != null) current.enabled = false;
 			current = s;
-			s.enabled = true;
 			s.time = 0f;
 			return true;
 		}
@@ -97,7 +92,6 @@ namespace UnityEngine
 
 		public void Stop()
 		{
-			if (current != null) current.enabled = false;
 			current = null;
 		}
 
@@ -107,31 +101,21 @@ namespace UnityEngine
 			{
 				if (current == null) return false;
 				WrapMode w = current.wrapMode;
-				return w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever || current.time < current.length;
+				return w == WrapMode.Loop || current.time < current.length;
 			}
 		}
 		public bool IsPlaying(string name) { return isPlaying && current.name == name; }
 	}
 
-	public struct AnimatorStateInfo
-	{
-		internal string state;
-		public bool IsName(string name) { return state == name; }
-	}
-
 	public class Animator : Behaviour
 	{
-		string state;
-
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { state = stateName; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
+		public void Play(string stateName) { }
 	}
 
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time;
@@ -147,8 +131,6 @@ namespace UnityEngine
 		public Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-		public int length { get { return keys.Length; } }
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 	}
 
@@ -54,7 +53,6 @@ namespace UnityEngine
 			byte[] png = File.ReadAllBytes(file + ".png");
 			return new Texture2D(BigEndian(png, 16), BigEndian(png, 20)) { name = Path.GetFileName(path) };
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
 		static int BigEndian(byte[] b, int at) { return b.Length < at + 4 ? 0 : b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }
 	}

@@ -1,6 +1,4 @@
-// Stands in for the Unity engine's audio types; they keep clips and play state, no sound is made.
-using System;
-
+// Stands in for the Unity engine's audio types; they keep clips, no sound is made.
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -11,15 +9,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop;
-		public bool mute;
-		[NonSerialized] float startTime = float.NegativeInfinity;
 
-		public bool isPlaying { get { return clip != null && (loop ? startTime > float.NegativeInfinity : Time.time - startTime < clip.length); } }
-
-		public void Play() { startTime = Time.time; }
-		public void Stop() { startTime = float.NegativeInfinity; }
+		public void Play() { }
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
 		{

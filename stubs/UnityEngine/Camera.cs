@@ -1,6 +1,4 @@
 // Stands in for the Unity engine's Camera: a plain orthographic or perspective projection from its transform.
-using System;
-
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -9,9 +7,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		float fixedAspect;
 
 		public static Camera main
 		{
@@ -24,7 +19,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return fixedAspect > 0f ? fixedAspect : (float)Screen.width / Screen.height; } set { fixedAspect = value; } }
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// Half the view's height at the given distance in front of the camera.
 		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }

@@ -22,19 +22,14 @@ namespace UnityEngine
 			doomed.Clear();
 			Physics.Reset();
 			Input.Reset();
-			Time.time = Time.deltaTime = Time.realtimeSinceStartup = fixedTime = 0f;
+			Time.time = Time.deltaTime = fixedTime = 0f;
 			Time.frameCount = 0;
 			Application.loadedLevel = 0;
 			Application.pendingLevel = -1;
 			Application.isQuitting = false;
-			Random.seed = 0;
-			SetScreen(960, 640);
-		}
-
-		public static void SetScreen(int width, int height)
-		{
-			Screen.width = width;
-			Screen.height = height;
+			Random.Reset();
+			Screen.width = 960;
+			Screen.height = 640;
 		}
 
 		public static void LoadScene(int n)
@@ -51,7 +46,6 @@ namespace UnityEngine
 			const float dt = 1f / 30f;
 			Time.frameCount++;
 			Time.time += dt;
-			Time.realtimeSinceStartup += dt;
 			Time.deltaTime = dt;
 			Input.NextFrame();
 			foreach (MonoBehaviour b in Live())

@@ -1,6 +1,4 @@
 // Stands in for the Unity engine's geometry types: Ray, Plane and Bounds.
-using System;
-
 namespace UnityEngine
 {
 	public struct Ray
@@ -9,8 +7,8 @@ namespace UnityEngine
 
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
 
-		public Vector3 origin { get { return o; } set { o = value; } }
-		public Vector3 direction { get { return d; } set { d = value.normalized; } }
+		public Vector3 origin { get { return o; } }
+		public Vector3 direction { get { return d; } }
 		public Vector3 GetPoint(float distance) { return o + d * distance; }
 	}
 
@@ -20,10 +18,6 @@ namespace UnityEngine
 		float d;
 
 		public Plane(Vector3 inNormal, float d) { n = inNormal.normalized; this.d = d; }
-		public Plane(Vector3 inNormal, Vector3 inPoint) { n = inNormal.normalized; d = -Vector3.Dot(n, inPoint); }
-
-		public Vector3 normal { get { return n; } }
-		public float distance { get { return d; } }
 
 		public bool Raycast(Ray ray, out float enter)
 		{
@@ -45,9 +39,6 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
 
-		public Vector3 center { get { return c; } set { c = value; } }
-		public Vector3 extents { get { return e; } set { e = value; } }
-		public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
 		public Vector3 min { get { return c - e; } }
 		public Vector3 max { get { return c + e; } }
 

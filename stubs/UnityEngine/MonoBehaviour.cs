@@ -59,37 +59,33 @@ namespace UnityEngine
 			return true;
 		}
 
-		public Coroutine StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine)
 		{
 			var c = new Coroutine(this, routine);
 			Driver.coroutines.Add(c);
 			c.Step();
-			return c;
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal bool done;
 		internal int startFrame;
-		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		readonly IEnumerator routine;
 		float resumeAt;
-		Coroutine waitFor;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
 			startFrame = Time.frameCount;
-			stack.Push(routine);
+			this.routine = routine;
 		}
 
 		// Runs the routine up to its next yield, if what it waits for is over.
@@ -97,27 +93,17 @@ namespace UnityEngine
 		{
 			if (done) return;
 			if (!owner || !owner.gameObject.activeInHierarchy) { done = true; return; }
-			if (Time.time + 1e-4f < resumeAt || (waitFor != null && !waitFor.done)) return;
-			waitFor = null;
-			while (stack.Count > 0)
+			if (Time.time + 1e-4f < resumeAt) return;
+			bool more;
+			try { more = routine.MoveNext(); }
+			catch (Exception ex)
 			{
-				IEnumerator e = stack.Peek();
-				bool more;
-				try { more = e.MoveNext(); }
-				catch (Exception ex)
-				{
-					Debug.LogError(ex.ToString());
-					done = true;
-					return;
-				}
-				if (!more) { stack.Pop(); continue; }
-				object y = e.Current;
-				if (y is IEnumerator) { stack.Push((IEnumerator)y); continue; }
-				if (y is WaitForSeconds) resumeAt = Time.time + ((WaitForSeconds)y).seconds;
-				else if (y is Coroutine) waitFor = (Coroutine)y;
+				Debug.LogError(ex.ToString());
+				done = true;
 				return;
 			}
-			done = true;
+			if (!more) { done = true; return; }
+			if (routine.Current is WaitForSeconds) resumeAt = Time.time + ((WaitForSeconds)routine.Current).seconds;
 		}
 	}
 }

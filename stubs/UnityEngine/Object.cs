@@ -37,21 +37,17 @@ namespace UnityEngine
 			if (go) go.transform.root.gameObject.persistent = true;
 		}
 
-		public static Object Instantiate(Object original) { return Clone(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
-
-		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
-			if (source == null) return (Object)original.MemberwiseClone();
+			GameObject source = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			var order = new List<Component[]>();
 			GameObject copy = CopyHierarchy(source, map, order);
 			copy.name = source.name + "(Clone)";
 			foreach (Component[] pair in order) CopyFields(pair[0], pair[1], map);
-			if (position.HasValue) copy.transform.position = position.Value;
-			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			copy.Activated();
 			return map[original];
 		}

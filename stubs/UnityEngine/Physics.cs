@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
@@ -16,16 +15,15 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
 		public override Bounds bounds
 		{
 			get
 			{
-				var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+				var b = new Bounds(transform.position, Vector3.zero);
 				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
+					b.Encapsulate(transform.TransformPoint(Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
 				return b;
 			}
 		}
@@ -33,7 +31,7 @@ namespace UnityEngine
 		internal override bool Raycast(Ray ray, out float distance, out Vector3 normal)
 		{
 			Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
-			Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f, n = Vector3.zero;
+			Vector3 lo = size * -0.5f, hi = size * 0.5f, n = Vector3.zero;
 			float tMin = 0f, tMax = float.MaxValue;
 			distance = 0f;
 			normal = Vector3.zero;
@@ -60,10 +58,9 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 
-		internal Vector3 worldCenter { get { return transform.TransformPoint(center); } }
+		internal Vector3 worldCenter { get { return transform.position; } }
 		internal float worldRadius
 		{
 			get
@@ -84,10 +81,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Rigidbody : Component
-	{
-		public bool isKinematic;
-	}
+	public class Rigidbody : Component { }
 
 	public struct RaycastHit
 	{
@@ -95,8 +89,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
@@ -109,23 +101,14 @@ namespace UnityEngine
 			var list = new List<Collider>();
 			foreach (GameObject go in Driver.objects.ToArray())
 				if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
-					foreach (Collider c in go.GetComponents<Collider>()) if (c.enabled) list.Add(c);
+					list.AddRange(go.GetComponents<Collider>());
 			return list;
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			hitInfo = new RaycastHit();
-			bool found = false;
-			foreach (RaycastHit h in RaycastAll(ray, maxDistance, layerMask))
-				if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
-			return found;
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
 		{
 			var hits = new List<RaycastHit>();
-			foreach (Collider c in Colliders(layerMask))
+			foreach (Collider c in Colliders(DefaultRaycastLayers))
 			{
 				float d;
 				Vector3 n;
@@ -135,9 +118,9 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
-			return Colliders(layerMask).FindAll(c => Touch(c, position, radius)).ToArray();
+			return Colliders(-1).FindAll(c => Touch(c, position, radius)).ToArray();
 		}
 
 		static bool Touch(Collider c, Vector3 p, float r)

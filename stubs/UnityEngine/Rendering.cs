@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerRight }
 
 	public class Renderer : Component
 	{
@@ -54,55 +54,32 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] pixels;
-
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
 		}
 
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (pixels == null) pixels = new Color[width * height];
-			pixels[y * width + x] = color;
-		}
+		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-		public int[] triangles = new int[0];
-		public Vector2[] uv = new Vector2[0];
 		public Color32[] colors32 = new Color32[0];
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			triangles = new int[0];
-			uv = new Vector2[0];
-			colors32 = new Color32[0];
-		}
 
 		public void CombineMeshes(CombineInstance[] combine)
 		{
 			var v = new List<Vector3>();
-			var t = new List<int>();
-			var u = new List<Vector2>();
 			var c = new List<Color32>();
 			foreach (CombineInstance ci in combine)
 			{
 				if (ci.mesh == null) continue;
-				int start = v.Count;
 				foreach (Vector3 p in ci.mesh.vertices) v.Add(ci.transform.MultiplyPoint3x4(p));
-				foreach (int i in ci.mesh.triangles) t.Add(start + i);
-				u.AddRange(ci.mesh.uv);
 				c.AddRange(ci.mesh.colors32);
 			}
 			vertices = v.ToArray();
-			triangles = t.ToArray();
-			uv = u.ToArray();
 			colors32 = c.ToArray();
 		}
 	}
@@ -134,6 +111,6 @@ namespace UnityEngine
 	{
 		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "UILayer" };
 
-		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(layers, layerName); }
+		public static int NameToLayer(string layerName) { return Array.IndexOf(layers, layerName); }
 	}
 }

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		[NonSerialized] Transform parentT;
@@ -29,10 +27,8 @@ namespace UnityEngine
 			get { return parentT != null ? parentT.rotation * lr : lr; }
 			set { lr = parentT != null ? Quaternion.Inverse(parentT.rotation) * value : value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 lossyScale { get { return parentT != null ? Vector3.Scale(parentT.lossyScale, ls) : ls; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Matrix4x4 localToWorldMatrix
@@ -44,24 +40,21 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+		public Transform parent { get { return parentT; } set { SetParent(value); } }
 		public Transform root { get { return parentT != null ? parentT.root : this; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-		public void SetParent(Transform p, bool worldPositionStays = true)
+		void SetParent(Transform p)
 		{
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			SetParentLocal(p);
-			if (worldPositionStays)
-			{
-				position = pos;
-				rotation = rot;
-				Vector3 ps = p != null ? p.lossyScale : Vector3.one;
-				ls = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-			}
+			position = pos;
+			rotation = rot;
+			Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+			ls = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			gameObject.Activated();
 		}
 
@@ -70,19 +63,6 @@ namespace UnityEngine
 			if (parentT != null) parentT.children.Remove(this);
 			parentT = p;
 			if (p != null) p.children.Add(this);
-		}
-
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				Transform found = null;
-				foreach (Transform c in t.children) if (c.name == part) { found = c; break; }
-				if (found == null) return null;
-				t = found;
-			}
-			return t;
 		}
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -96,12 +76,7 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 		}
 
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(euler);
-			else rotation = Quaternion.Euler(euler) * rotation;
-		}
+		public void Rotate(float x, float y, float z) { lr = lr * Quaternion.Euler(x, y, z); }
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 	}
