@@ -5,7 +5,7 @@ using System.IO;
 
 /// <summary>
 /// File access and the game's own save format: a small tagged binary list of tables.
-/// Tables come back as Map; int, float, double, bool and string keep their types.
+/// Tables come back as Map, lists as List&lt;object&gt;; int, float, double, bool and string keep their types.
 /// </summary>
 public static class CandyCaveFile
 {
@@ -129,6 +129,13 @@ public static class CandyCaveFile
 				table[key] = Read(reader);
 			}
 			return table;
+		case LIST:
+			List<object> list = new List<object>();
+			int count = reader.ReadInt32();
+			for (int i = 0; i < count; i++) {
+				list.Add(Read(reader));
+			}
+			return list;
 		default:
 			throw new InvalidDataException("Unknown tag " + tag);
 		}
