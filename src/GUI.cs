@@ -125,7 +125,8 @@ public static class GUI {
 	/// </summary>
 	public static string Describe() {
 		StringBuilder lines = new StringBuilder();
-		foreach(GUIElement e in elements.Where(e => e != null && e.IsShown()).OrderBy(e => e.transform.position.z)) {
+		// At the same depth, the element placed last (made or moved under a parent) is in front, as a touch finds it.
+		foreach(GUIElement e in elements.Where(e => e != null && e.IsShown()).Reverse().OrderBy(e => e.transform.position.z)) {
 			Vector2 min, max;
 			e.WorldRect(out min, out max);
 			int x = Mathf.RoundToInt(Mathf.Max(0f, ScreenX(min.x))), right = Mathf.RoundToInt(Mathf.Min(Screen.width, ScreenX(max.x)));

@@ -191,6 +191,8 @@ public class GUIElement : MonoBehaviour {
 		Vector3 s = transform.localScale;
 		Quaternion r = transform.localRotation;
 		transform.parent = parent == null ? null : parent.transform;
+		GUI.elements.Remove(this);
+		GUI.elements.Add(this);
 		transform.localPosition = p;
 		transform.localRotation = r;
 		transform.localScale = s;

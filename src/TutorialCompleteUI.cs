@@ -132,5 +132,6 @@ public class TutorialCompleteUI : MonoBehaviour
 		// Set before leaving so the market opens on arrival.
 		MarketUI.defaultOpen = true;
 		CandyCave.LeaveGame();
+		CandyCave.EndTutorial();
 	}
 }

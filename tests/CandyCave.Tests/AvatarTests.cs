@@ -57,7 +57,8 @@ public class AvatarTests
 	[Fact]
 	public void ClothingDraggedAboveTheLineIsWornAndATapTakesItOff()
 	{
-		StartMenu(NewDataPath());
+		string dataPath = NewDataPath();
+		StartMenu(dataPath);
 		InventoryItem coat = Give("AS1", Color.white);
 		Tap("avatar-icon.png");
 		Inventory inventory = InventoryUI.instance.plrInvBtns.inventory;
@@ -67,8 +68,14 @@ public class AvatarTests
 		Assert.Equal(InventoryUI.instance.equipParents[(int)ArmorType.Coat].transform, InventoryUI.instance.btnDict[coat].transform.parent);
 		Assert.NotNull(Part("AS1"));
 
+		// Worn from the save, it comes off with a tap too.
+		Driver.Quit();
+		StartMenu(dataPath);
+		Tap("avatar-icon.png");
+		inventory = InventoryUI.instance.plrInvBtns.inventory;
+		Assert.NotEmpty(inventory.GetEquippedArmor());
 		Tap("item-candy-coat.png");
-		Assert.DoesNotContain(coat, inventory.GetEquippedArmor());
+		Assert.Empty(inventory.GetEquippedArmor());
 		Assert.Null(Part("AS1"));
 	}
 
@@ -107,9 +114,10 @@ public class AvatarTests
 	}
 
 	[Fact]
-	public void AvatarTutorialShowsEachTaskInTurnThenLoadsTheTutorialLevel()
+	public void AvatarTutorialShowsEachTaskInTurnAndEndsOnTheSavedProfile()
 	{
 		StartMenu(NewDataPath());
+		CandyCave.instance.identity.SetCandy(9);
 		Tap("settings-button.png");
 		Tap("tutorial-button.png", 3f);
 		Tap("level-complete-continue-blank.png", 2.5f);
@@ -144,5 +152,19 @@ public class AvatarTests
 		Tap(Text("T_PLAY_GAME"), 0.1f);
 		Assert.Equal("avatar", completed);
 		Assert.Equal(4, Application.loadedLevel);
+
+		// Continue on the tutorial-complete screen ends the tutorial: the saved profile, the market open.
+		CandyCave.LevelUp();
+		Driver.Run(0.5f);
+		Tap("level-complete-continue-blank.png");
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.Null(Tutorial.GetCurrentTutorial());
+		Assert.False(CandyCave.IsUsingTempIdentity());
+		Assert.Equal(9, CandyCave.instance.identity.GetCandy());
+		Assert.DoesNotContain(CandyCave.GetInventory(), item => item.id == "AS1");
+		Assert.True(MarketUI.instance.open);
+		Tap("home-icon.png");
+		Tap("avatar-icon.png");
+		Assert.True(AvatarUI.instance.open);
 	}
 }

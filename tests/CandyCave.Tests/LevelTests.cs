@@ -165,12 +165,12 @@ public class LevelTests
 		Chest locked = MakeChest(true);
 		locked.AttemptToOpen();
 		Driver.Run(0.5f);
-		Tap("blank-button-bw.png");
+		Tap(Text("UNLOCK_TEXT_1") + " Cave Key");
 		Assert.False(locked.IsOpen());
 		CandyCave.PickupItem(new InventoryItem("KY1"));
 		locked.AttemptToOpen();
 		Driver.Run(0.5f);
-		Tap("blank-button-bw.png");
+		Tap(Text("UNLOCK_TEXT_1") + " Cave Key");
 		Assert.True(locked.IsOpen());
 		Assert.False(CandyCave.instance.inventory.Contains("KY1", 1));
 		Assert.Equal(1, world.transform.childCount - 1);
