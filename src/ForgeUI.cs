@@ -792,13 +792,12 @@ public class ForgeUI : MonoBehaviour {
 				} else if(!recipeBook.HasMastered(set.id)) {
 					int amount = 0;
 					string icon = null;
-					// The master info popup also shows the collect reward's figures.
-					if(set.collect.gems > 0) {
+					if(set.master.gems > 0) {
 						icon = "diamond-xlarge.png";
-						amount = set.collect.gems;
+						amount = set.master.gems;
 					} else {
 						icon = "candy-xlarge.png";
-						amount = set.collect.candy;
+						amount = set.master.candy;
 					}
 					CandyCave.popUp.Info("MASTER_INFO", icon, amount);
 				}
@@ -1327,14 +1326,12 @@ public class ForgeUI : MonoBehaviour {
 				if(recipeBook.CanGetMasterReward(selectedSet.id)) {
 					int amount = 0;
 					string icon = null;
-					// The popup shows the set's collect reward figures here, not its master
-					// reward.
-					if(selectedSet.collect.gems > 0) {
+					if(selectedSet.master.gems > 0) {
 						icon = "diamond-xlarge.png";
-						amount = selectedSet.collect.gems;
+						amount = selectedSet.master.gems;
 					} else {
 						icon = "candy-xlarge.png";
-						amount = selectedSet.collect.candy;
+						amount = selectedSet.master.candy;
 					}
 					
 					CandyCave.popUp.Congratulate("SET_MASTER_BLURB", "GET_REWARD", icon, amount, true, 0.5f, -100f, true, null, delegate() {

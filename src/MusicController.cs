@@ -1,6 +1,5 @@
 /// <summary>
-/// Plays the background music track while the music setting is on. The stand-in makes no sound: it keeps
-/// the track and whether it is playing.
+/// The game's background music: the track it plays, and whether it plays, which the music setting decides.
 /// </summary>
 public static class MusicController {
 	public static string track;

@@ -489,7 +489,7 @@ public class PopUp : MonoBehaviour {
 			
 			if(currencyImage != null) {
 				GUIElement plaque = GUI.Create("forge-header.png","forge-header.png", 0f, 0f, 98f);
-				plaque.SetParent(container);
+				plaque.SetParent(button);
 				plaque.SetFixedPosition(0.18f, 1.12f);
 				plaque.scale = 1.5f;
 				
@@ -538,7 +538,7 @@ public class PopUp : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Same plaque layout as Congratulate, but parented to the prompt, so it moves with the
+	/// Same plaque layout as Congratulate, parented to the prompt, so it moves with the
 	/// slide-in.
 	/// </summary>
 	public GUIElement Info(string info, string currencyImage = null, int currencyAmount = (-1), float positionFromTop = 0.3f, float depth = -100f, bool dimmer = true, System.Action onDismiss = null) {

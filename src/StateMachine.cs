@@ -14,8 +14,8 @@ public class StateMachine
 	long steps = 0;
 	long target = 0;
 
-	// k is the number of steps per second of delay: Step() runs once per fixed step.
-	float k = 1f / Time.fixedDeltaTime;
+	// k is the number of steps to a second of delay, as in TakeAction's example.
+	float k = 30f;
 	
 	int state;
 	

@@ -357,8 +357,8 @@ public class TopMenuBarUI : MonoBehaviour
 	public void OpenSettings(GUIElement sender = null)
 	{
 		// The moving flag blocks a second slide from starting until the current one ends; the
-		// completion callback sets it back to true.
-		if(moving)
+		// completion callback sets it back to true. swap blocks a second opening while open.
+		if(moving && !swap)
 		{
 			moving = false;
 			float amountMoved = 0.971f;

@@ -1,4 +1,4 @@
-// Stands in for the analytics SDK: events are queued and ProcessQueue appends them to a file under the save folder.
+// Stands in for the analytics SDK: each event is sent as it is queued, appended to a file under the save folder.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -35,5 +35,6 @@ public static class GameAnalytics {
 
 	private static void Queue(string category, string data) {
 		queue.Add(category + "\t" + userId + "\t" + build + "\t" + data);
+		ProcessQueue();
 	}
 }

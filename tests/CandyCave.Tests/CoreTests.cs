@@ -33,16 +33,20 @@ public class CoreTests
 	}
 
 	[Fact]
-	public void StateMachineRunsExitThenEnterAndStepsTheCurrentAction()
+	public void StateMachineRunsExitThenEnterAndStepsTheCurrentActionAfterItsDelay()
 	{
 		List<string> calls = new List<string>();
 		StateMachine machine = new StateMachine(2);
-		machine.AddState(0, () => { calls.Add("enter0"); return 0f; }, () => { calls.Add("act0"); return -1f; }, () => { calls.Add("exit0"); return 0f; });
-		machine.AddState(1, () => { calls.Add("enter1"); return 0.1f; }, () => { calls.Add("act1"); return -1f; });
+		machine.AddState(0, () => 0f, () => -1f, () => { calls.Add("exit0"); return 0f; });
+		machine.AddState(1, () => { calls.Add("enter1"); return 2f; }, () => { calls.Add("act1"); return -1f; });
+		for (int i = 0; i < 10; i++) {
+			machine.Step();
+		}
 
+		// Entered at step 10 with a delay of 2, the first action comes at step 71.
 		machine.ChangeState(1);
 		Assert.Equal(new[] { "exit0", "enter1" }, calls);
-		for (int i = 0; i < 6; i++) {
+		for (int i = 10; i < 71; i++) {
 			machine.Step();
 		}
 		Assert.Equal(2, calls.Count);

@@ -108,6 +108,10 @@ public class ForgeTests
 		Tap("level-complete-continue-blank.png");
 		Assert.Equal(gems + 2, identity.GetGems());
 		Assert.True(book.HasGottenCollectedReward("set1") && !book.HasGottenMasteredReward("set1"));
+		// The header's info and the pop-up on mastering show the master reward, on the pop-up.
+		Tap("Master");
+		Assert.True(Shows(Text("MASTER_INFO"), "candy-xlarge.png", "100"));
+		Tap("x.png");
 
 		Give("AH6", 2);
 		Give("AW", 4);
@@ -117,6 +121,8 @@ public class ForgeTests
 		Assert.Equal(candy, identity.GetCandy());
 		Craft("RAH9");
 		Driver.Run(1f);
+		Assert.True(Shows(Text("SET_MASTER_BLURB"), "candy-xlarge.png"));
+		Assert.InRange(Centre("100").y - Centre("box-girl-blank.png").y, 0, 80);
 		Tap("level-complete-continue-blank.png");
 		Assert.Equal(candy + 100, identity.GetCandy());
 		Assert.True(book.HasGottenMasteredReward("set1"));

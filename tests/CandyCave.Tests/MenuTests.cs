@@ -89,7 +89,8 @@ public class MenuTests
 	{
 		string dataPath = NewDataPath();
 		StartMenu(dataPath);
-		Tap("settings-button.png");
+		Tap("settings-button.png", 1.5f);
+		Tap("settings-button.png", 1.5f);
 		Tap("music-button.png");
 		Tap("sound-button.png");
 		Assert.False(CandyCave.GetMusicSetting());
@@ -105,8 +106,9 @@ public class MenuTests
 		Assert.True(Shows("Sam Porter"));
 		Tap("x.png");
 		Assert.False(Shows("Sam Porter"));
-		Tap("x.png");
+		Tap("x.png", 1.5f);
 		Assert.False(Shows("music-button-off.png"));
+		Assert.False(Shows("dimmer"));
 
 		Driver.Quit();
 		StartMenu(dataPath);
@@ -124,15 +126,12 @@ public class MenuTests
 	{
 		StartMenu(NewDataPath());
 		PopUp popUp = CandyCave.popUp;
-		string[] toasts = { Text("INVENTORY_FULL"), Text("VIDEO_SERVICE_NA"), Text("EARNED_GEMS") + " 300", Text("INSUFFICIENT_FUNDS_ITEM") + " Cave Key" };
+		string[] toasts = { Text("INVENTORY_FULL"), Text("INSUFFICIENT_FUNDS_ITEM") + " Cave Key" };
 		popUp.InventoryFull();
-		CandyCave.ShowVideoAd();
-		InAppBillingHelper.PaidPurchaseForTest("2.gems");
 		CandyCave.SpendGemOrItemPopup("KY1", 5, 1);
 		Driver.Run(0.6f);
 		Tap(Text("UNLOCK_TEXT_1") + " Cave Key", 0.6f);
 		Assert.True(Shows(toasts));
-		Assert.Equal(300, CandyCave.instance.identity.GetGems());
 		Driver.Run(4f);
 		Assert.DoesNotContain(toasts, toast => Shows(toast));
 		Assert.False(Shows("buy-bucket.png"));

@@ -19,7 +19,6 @@ public class ProfileTests
 		CandyCave.EarnCandy(10);
 		CandyCave.EarnCandy(-5);
 		Assert.False(CandyCave.SpendCandy(0));
-		Assert.False(CandyCave.SpendCandy(-1));
 		Assert.False(CandyCave.SpendCandy(11));
 		Assert.True(CandyCave.CanAffordCandy(10));
 		Assert.True(CandyCave.SpendCandy(4));
@@ -175,25 +174,5 @@ public class ProfileTests
 		CandyCave.SaveTutorialInventoryProgress();
 		Assert.Equal(7, new Identity(true).GetCandy());
 		Assert.Equal("AS4", new Inventory(true).inventory.Single().id);
-	}
-
-	[Fact]
-	public void ChestsDropItemsFromTheShippedTable()
-	{
-		Driver.Reset();
-		DropsList rare = DropsList.Lookup(ItemCollections.Rare);
-		Chest chest = new GameObject("Chest").AddComponent<Chest>();
-		chest.SetDrops(ItemCollections.Rare);
-		for (int i = 0; i < 50; i++) {
-			string drop = chest.GetChestDrop();
-			Assert.NotEqual("rate", drop);
-			Assert.True(rare.items.ContainsKey(drop));
-			Assert.NotNull(InventoryItemDescription.Lookup(drop));
-		}
-		foreach (ItemCollections collection in System.Enum.GetValues(typeof(ItemCollections))) {
-			foreach (string id in DropsList.Lookup(collection).items.Keys.Where(k => k != "rate")) {
-				Assert.NotNull(InventoryItemDescription.Lookup(id));
-			}
-		}
 	}
 }

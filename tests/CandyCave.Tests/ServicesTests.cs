@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using static Game;
@@ -40,8 +39,7 @@ public class ServicesTests
 		Assert.True(Shows(Text("EARNED_GEMS") + " 300"));
 		Assert.True(CandyCave.CanStartPurchase());
 
-		// The price goes out in whole cents with the next start's queue.
-		StartGame(dir);
+		// The price goes out in whole cents.
 		Assert.Contains(File.ReadAllLines(dir + "/analytics.txt"), line => line.EndsWith("2.gems\tUSD\t499"));
 	}
 
@@ -66,15 +64,22 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void CachedNewerVersionShowsUpdate()
+	public void CachedNewerVersionShowsUpdateInsteadOfTheMultiplayerPrompt()
 	{
 		string dir = NewDataPath();
+		StartGame(dir);
+		CandyCave.instance.identity.SetCheckpoint(20);
+		Driver.Quit();
 		File.WriteAllText(dir + "/current_version.txt", "1012");
 		StartMenu(dir);
 		Assert.True(Shows(Text("UPDATE_BLURB")));
 		Assert.False(Shows(Text("MULTIPLAYER_BLURB")));
-		Thread.Sleep(1000); // the version server cannot be reached
-		Assert.Equal(1012, CandyCave.latestVersion);
+
+		File.WriteAllText(dir + "/current_version.txt", "1011");
+		StartMenu(dir);
+		Assert.Equal(1011, CandyCave.latestVersion);
+		Assert.False(Shows(Text("UPDATE_BLURB")));
+		Assert.True(Shows(Text("MULTIPLAYER_BLURB")));
 	}
 
 	[Fact]
