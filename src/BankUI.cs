@@ -3,11 +3,12 @@ using UnityEngine;
 /// <summary>
 /// The bank: a panel over a dimmer listing the gem packs of the in-app purchase table with their prices.
 /// A pack's button starts its purchase; the X closes the panel. The candy and gem "+" buttons both open it.
+/// The free pack's button shows a video ad instead, while free gems can be had.
 /// </summary>
 public class BankUI : MonoBehaviour {
 	public static BankUI instance;
 
-	static readonly string[] skus = { "1.gems", "2.gems", "3.gems", "4.gems" };
+	static readonly string[] skus = { "1.gems", "2.gems", "3.gems", "4.gems", "0.gems" };
 
 	GUIElement panel;
 	GUIElement[] priceTexts;
@@ -42,12 +43,16 @@ public class BankUI : MonoBehaviour {
 			string sku = skus[i];
 			GUIElement pack = GUI.Create("buy-bucket.png", "buy-bucket.png", 0f, 0f, -1f);
 			pack.SetParent(panel);
-			// Rows 0.15 of the screen apart from 0.32 below its top, where a purchase's "earned" toast shows.
-			pack.SetFixedPosition(0f, 0.36f - 0.3f * i);
-			pack.scale = 0.9f;
+			// Rows 0.13 of the screen apart from 0.32 below its top, where a purchase's "earned" toast shows.
+			pack.SetFixedPosition(0f, 0.36f - 0.26f * i);
+			pack.scale = 0.8f;
 			pack.isPlayingAudio = true;
 			pack.onTouchUpInside += delegate(GUIElement sender) {
-				CandyCave.InitiateInAppPurchase(sku);
+				if (stats.numSpent > 0) {
+					CandyCave.InitiateInAppPurchase(sku);
+				} else if (CandyCave.CanGetFreeGems()) {
+					CandyCave.ShowVideoAd();
+				}
 			};
 
 			GUIElement gems = GUI.CreateText(stats.numEarned.ToString(), 0f, 0f, -1f);

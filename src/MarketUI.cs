@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// The market screen of the main menu: its panel slides in with the inventory open beside it, and the
@@ -14,6 +15,9 @@ public class MarketUI : MonoBehaviour {
 
 	InventoryItem itemToSell;
 	GUIElement panel;
+	GUIElement sellBox;
+	GUIElement sellImage;
+	GUIElement sellPrice;
 	GUIElement homeBtn;
 	Vector2 showPos = new Vector2(0.5f, 0.4f);
 	Vector2 hidePos = new Vector2(0.5f, -1f);
@@ -28,6 +32,49 @@ public class MarketUI : MonoBehaviour {
 		title.SetParent(panel);
 		title.SetFixedPosition(0f, 0.55f);
 		title.passthrough = true;
+
+		// The shop's goods, five to a row, each with its price in candy.
+		ArrayList goods = CandyCave.LoadResourceList("shop");
+		for (int i = 0; i < goods.Count; i++) {
+			string id = (string)goods[i];
+			GUIElement good = Buttons.CreateItemButton(id, panel, 1);
+			good.SetFixedPosition(-0.36f + 0.18f * (i % 5), 0.4f - 0.25f * (i / 5));
+			good.isPlayingAudio = true;
+			good.onTouchUpInside += delegate(GUIElement sender) {
+				Buy(new InventoryItem(id));
+			};
+			CreatePrice(good, InventoryItemDescription.Lookup(id).cost.ToString(), 0f, -0.1f);
+		}
+
+		// The item picked in the inventory, its price and the Sell button.
+		sellBox = GUI.CreateContainer(0f, 0f, -1f);
+		sellBox.SetParent(panel);
+		sellBox.SetFixedPosition(0f, -0.15f);
+		sellImage = GUI.Create("small-item-box.png", "small-item-box.png", 0f, 0f, -1f);
+		sellImage.SetParent(sellBox);
+		sellImage.SetFixedPosition(-0.35f, 0f);
+		sellPrice = CreatePrice(sellBox, "", -0.15f, 0f);
+		GUIElement sellBtn = GUI.Create("sell-button.png", "sell-button.png", 0f, 0f, -1f);
+		sellBtn.SetParent(sellBox);
+		sellBtn.SetFixedPosition(0.22f, 0f);
+		sellBtn.scale = 0.8f;
+		sellBtn.isPlayingAudio = true;
+		sellBtn.onTouchUpInside += delegate(GUIElement sender) {
+			CandyCave.SellItem(itemToSell);
+			InventoryUI.instance.RemoveItem(itemToSell);
+			SelectItemToSell(null);
+		};
+		GUIElement sellText = GUI.CreateText("SELL", 0f, 0f, -1f);
+		sellText.SetParent(sellBtn);
+		sellText.SetFixedPosition(0f, 0f);
+		sellText.FitTextInside(sellBtn, 0f, 0.5f, true);
+		sellText.passthrough = true;
+		SelectItemToSell(null);
+		InventoryUI.OnItemTapped.AddListener(delegate(InventoryItem item) {
+			if (InventoryUI.instance.isInMarket) {
+				SelectItemToSell(item);
+			}
+		});
 
 		// Sits where the inventory button is, as the forge's home button does.
 		homeBtn = GUI.Create("home-icon.png", "home-icon-depressed.png", 0f, 0f, -3f);
@@ -67,6 +114,42 @@ public class MarketUI : MonoBehaviour {
 
 	public void SelectItemToSell(InventoryItem item) {
 		itemToSell = item;
+		sellBox.gameObject.SetActive(item != null);
+		if (item != null) {
+			sellImage.SetImages(item.description.imageName, item.description.imageName);
+			// What Inventory.Sell pays for the stack.
+			sellPrice.SetText((item.description.cost / 2 * item.amount).ToString());
+		}
+	}
+
+	/// <summary>
+	/// A candy amount on parent at (x, y), the candy icon before it; both let touches through.
+	/// </summary>
+	GUIElement CreatePrice(GUIElement parent, string amount, float x, float y) {
+		GUIElement icon = GUI.Create("candy-small.png", "candy-small.png", 0f, 0f, -1f);
+		icon.SetParent(parent);
+		icon.SetFixedPosition(x - 0.07f, y);
+		icon.passthrough = true;
+		GUIElement price = GUI.CreateText(amount, 0f, 0f, -1f);
+		price.SetParent(parent);
+		price.SetFixedPosition(x + 0.03f, y);
+		price.scale = 0.5f;
+		price.passthrough = true;
+		return price;
+	}
+
+	/// <summary>
+	/// Buys through the game's rules; a refusal shows the full inventory's or the candy's pop-up.
+	/// </summary>
+	void Buy(InventoryItem item) {
+		if (CandyCave.BuyItem(item)) {
+			// The stack on sale may have grown.
+			SelectItemToSell(itemToSell);
+		} else if (CandyCave.IsInventoryFull(item)) {
+			CandyCave.popUp.InventoryFull(1f, 0.3f, -101f);
+		} else {
+			CandyCave.popUp.InsuffientFunds(1f, 0.3f, -101f);
+		}
 	}
 
 	void Slide(Vector2 pos, float speed) {

@@ -82,6 +82,42 @@ public class MenuTests
 			Tap("x.png");
 			Assert.False(Shows("buy-bucket.png"));
 		}
+		Tap("plus-icon.png");
+		Tap("$0.00");
+		Assert.True(Shows(Text("VIDEO_SERVICE_NA"), "7"));
+	}
+
+	[Fact]
+	public void TheMarketSellsTheShopsGoodsAndBuysItemsBack()
+	{
+		string dataPath = NewDataPath();
+		StartMenu(dataPath);
+		CandyCave.EarnCandy(130);
+		Tap("marketplace-icon.png");
+		Assert.True(Shows("item-gumdrop-hat.png", "80", "item-cave-key.png", "30"));
+		Tap("item-gumdrop-hat.png");
+		Tap("item-cave-key.png");
+		// 20 candy left: the shop's key (behind the inventory's) is refused.
+		Tap("item-cave-key.png", 1f, 1);
+		Assert.True(Shows(Text("INSUFFICIENT_FUNDS_CANDY"), "20"));
+		Driver.Run(2f);
+		Tap("x.png");
+		Tap("item-cave-key.png");
+		Assert.True(Shows("15", Text("SELL")));
+		Tap(Text("SELL"));
+		Assert.Equal(35, CandyCave.instance.identity.GetCandy());
+
+		Driver.Quit();
+		StartMenu(dataPath);
+		Assert.Equal(35, CandyCave.instance.identity.GetCandy());
+		Assert.Equal(new[] { "AS2" }, CandyCave.GetInventory().Select(item => item.id));
+		for (int i = 0; i < 22; i++) {
+			CandyCave.PickupItem(new InventoryItem("AS1"));
+		}
+		Tap("marketplace-icon.png");
+		Tap("item-cave-key.png");
+		Assert.True(Shows(Text("INVENTORY_FULL")));
+		Assert.Equal(35, CandyCave.instance.identity.GetCandy());
 	}
 
 	[Fact]
