@@ -82,6 +82,7 @@ public class MenuTests
 			Tap("x.png");
 			Assert.False(Shows("buy-bucket.png"));
 		}
+		CandyCave.lastGetFreeGems = 0;
 		Tap("plus-icon.png");
 		Tap("$0.00");
 		Assert.True(Shows(Text("VIDEO_SERVICE_NA"), "7"));
