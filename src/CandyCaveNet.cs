@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// This peer's link to the multiplayer server. It joins the room when created, publishes topics and
 /// handles what other peers send: the authority spawns enemies and applies attacks, and every peer
-/// takes the world's state. It shows its id, authority and last message on the debug panel.
+/// takes the world's state and has a player for each peer that joins during a level, until it leaves. It shows
+/// its id, authority and last message on the debug panel.
 /// </summary>
 public class CandyCaveNet : MonoBehaviour
 {
@@ -71,6 +72,14 @@ public class CandyCaveNet : MonoBehaviour
 			if (enemy != null) {
 				enemy.TakeDamage((float)data["amount"]);
 			}
+		}
+		else if (topic == "joined") {
+			Player player = new GameObject("Player").AddComponent<Player>();
+			player.networkID = (int)data["id"];
+			CandyCave.AddPlayer(player.networkID, player);
+		}
+		else if (topic == "left") {
+			CandyCave.RemovePlayer((int)data["id"]);
 		}
 	}
 

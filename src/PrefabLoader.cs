@@ -28,7 +28,9 @@ public static class PrefabLoader
 		CreateCandy();
 		foreach (InventoryItemDescription description in InventoryItemDescription.descriptions.Values) {
 			if (!prefabs.ContainsKey(description.prefabName)) {
-				CreatePrefab(description.prefabName);
+				GameObject item = CreatePrefab(description.prefabName);
+				item.AddComponent<SphereCollider>().isTrigger = true;
+				item.AddComponent<ItemPickup>();
 			}
 		}
 		foreach (string name in soundNames) {

@@ -63,6 +63,8 @@ public class World : MonoBehaviour
 			float angle = Random.value * Mathf.PI * 2f;
 			collectable.GenerateNetworkID();
 			collectable.SetDestination(new Vector3(Mathf.Cos(angle), 0, Mathf.Sin(angle)), 1.5f);
+		} else {
+			go.GetComponent<ItemPickup>().itemID = itemID;
 		}
 		CandyCave.DoPublishUpdate();
 		return go;

@@ -1,4 +1,4 @@
-// Stands in for the multiplayer server: one in-process room that gives each peer an id, names the first peer the authority (CandyCave.SetAuthority), relays what a peer publishes to the room's other peers and keeps it.
+// Stands in for the multiplayer server: one in-process room that gives each peer an id, names the first peer the authority (CandyCave.SetAuthority), relays what a peer publishes to the room's other peers and keeps it, and tells them when a peer joins or leaves.
 using System;
 using System.Collections.Generic;
 
@@ -32,12 +32,15 @@ public static class CandyCaveServer
 			CandyCave.SetAuthority(true);
 		}
 		peers.Add(lastID, receive);
+		Publish(lastID, "joined", new Dictionary<string, object> { { "id", lastID } }, false);
 		return lastID;
 	}
 
 	public static void Leave(int id)
 	{
-		peers.Remove(id);
+		if (peers.Remove(id)) {
+			Publish(id, "left", new Dictionary<string, object> { { "id", id } }, false);
+		}
 	}
 
 	/// <summary>

@@ -263,6 +263,39 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ADroppedItemIsTakenByTheMainPlayerWhoTouchesItOnceTheInventoryHasRoom()
+	{
+		Play();
+		while (CandyCave.PickupItem(new InventoryItem("AS1"))) { }
+		GameObject heart = CandyCave.world.SpawnItem(new Vector3(2, 0, 0), "AH6");
+		CandyCave.mainPlayer.SetDestination(heart.transform.position);
+		Driver.Run(1f);
+		Assert.True(heart != null);
+		CandyCave.RemoveItem(CandyCave.GetInventory()[0]);
+		CandyCave.mainPlayer.GotoStartPosition();
+		Driver.Frame();
+		CandyCave.mainPlayer.SetDestination(heart.transform.position);
+		Driver.Run(1f);
+		Assert.True(heart == null);
+		Assert.True(CandyCave.instance.inventory.Contains("AH6", 1));
+	}
+
+	[Fact]
+	public void APeerJoiningTheRoomIsAPlayerUntilItLeaves()
+	{
+		Play();
+		int peer = CandyCaveServer.Join(message => { });
+		Driver.Run(1f);
+		Assert.True(Shows("2"));
+		Assert.False(CandyCave.LookupPlayer(peer).isMainPlayer);
+		Assert.Equal(2, CandyCave.peakPlayersThisRun);
+		CandyCaveServer.Leave(peer);
+		Driver.Run(1f);
+		Assert.False(Shows("2"));
+		Assert.False(CandyCave.HasPlayer(peer));
+	}
+
+	[Fact]
 	public void SwitchOnlyEverEngages()
 	{
 		Play();
