@@ -49,7 +49,7 @@ public class MarketUI : MonoBehaviour {
 		// The item picked in the inventory, its price and the Sell button.
 		sellBox = GUI.CreateContainer(0f, 0f, -1f);
 		sellBox.SetParent(panel);
-		sellBox.SetFixedPosition(0f, -0.15f);
+		sellBox.SetFixedPosition(0f, -0.3f);
 		sellImage = GUI.Create("small-item-box.png", "small-item-box.png", 0f, 0f, -1f);
 		sellImage.SetParent(sellBox);
 		sellImage.SetFixedPosition(-0.35f, 0f);
