@@ -881,6 +881,7 @@ public class AvatarScreen : MonoBehaviour {
 			}
 						
 			// find our old hair
+			oldHair = null;
 			foreach (InventoryItem i in plrInv.plrInvBtns.inventory.GetEquippedArmor()) {
 				if (i.description.armorType == ArmorType.Hair) {
 					oldHair = i;
@@ -1012,14 +1013,15 @@ public class AvatarScreen : MonoBehaviour {
 	
 	private void CancelHair() {
 		if (tonicUI) {
-			// With no old hair, the new tint and hidden button are kept even on cancel.
 			if (oldHair != null) {
 				player.Attach(oldHair);
-				plrInv.btnDict[newHair].passthrough = false;
-				plrInv.btnDict[newHair].hidden = false;
-				plrInv.btnDict[newHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = false;
-				newHair.tint = oldColor;
+			} else {
+				player.Detach(ArmorType.Hair);
 			}
+			plrInv.btnDict[newHair].passthrough = false;
+			plrInv.btnDict[newHair].hidden = false;
+			plrInv.btnDict[newHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = false;
+			newHair.tint = oldColor;
 			
 			DestroyTonicUI();
 		}
@@ -1044,9 +1046,7 @@ public class AvatarScreen : MonoBehaviour {
 		float duration = player.body.animation.clip.length;
 		float timer = 0;
 		while (timer < duration) {
-			// Counts fixed steps of about 1/31.5 s per frame rather than real time, so the wave
-			// lasts longer on slow frame rates.
-			timer+=0.031746034f;
+			timer+=Time.deltaTime;
 			yield return null;
 		}
 		player.Play("bored");

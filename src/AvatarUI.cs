@@ -1015,9 +1015,7 @@ public class AvatarUI : MonoBehaviour {
 		
 		while(timer < duration)
 		{
-			// Adds about 1/31.5 second per frame, regardless of real frame time, so the wave lasts
-			// a set number of frames and is longer than the clip on slow devices.
-			timer += 0.031746034f;
+			timer += Time.deltaTime;
 			yield return null;
 		}
 		

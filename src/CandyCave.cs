@@ -1301,10 +1301,10 @@ public class CandyCave : MonoBehaviour {
         WebClient client = new WebClient();
         client.DownloadStringCompleted += new DownloadStringCompletedEventHandler((s, e) => {
 
+            client.Dispose();
             bool success = !e.Cancelled && e.Error == null;
             if (success && e.Result != null)
             {
-                client.Dispose();
                 string res = e.Result;
                 if (Int32.TryParse(res, out latestVersion))
                 {

@@ -336,7 +336,7 @@ public class EnterMenuUI : MonoBehaviour
     }
     public static void OpenForgeMenu(float speed = 0.4f) {
         if (instance != null) {
-            instance._OpenForgeMenu();
+            instance._OpenForgeMenu(speed);
         }
     }
     /// <summary>

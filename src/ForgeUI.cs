@@ -223,8 +223,8 @@ public class ForgeUI : MonoBehaviour {
 			string name = selectedRecipe.GetRewardItemName();
 			rewardImage.onTouchUpInside += delegate(GUIElement sender) {
 					// Resolved at tap time, so an input item chosen after this point supplies the
-					// name when the recipe has none. inputItem is read without a null check here.
-					if(name == null) {
+					// name when the recipe has none.
+					if(name == null && inputItem != null) {
 						name = inputItem.name;
 					}
 					GUIElementEffects.BounceScaleUpDown(recipeReward, 0.8f, 0.7f, 0.75f, 0.4f);

@@ -10,7 +10,7 @@ using System.IO;
 public class InGameDebugUI : MonoBehaviour
 {
 	/// <summary>
-	/// Set in Awake, so the static setters are ignored until an instance exists.
+	/// Set at the end of Start, so the static setters are ignored until its texts exist.
 	/// </summary>
 	private static InGameDebugUI instance;
 
@@ -31,13 +31,6 @@ public class InGameDebugUI : MonoBehaviour
 	/// Starts true because the log box is created visible in Start.
 	/// </summary>
 	private bool open = true;
-
-	private void Awake()
-	{
-		// Set in Awake rather than Start, so calls made before this object's Start still find the
-		// instance; its text fields are only created in Start, though.
-		instance = this;
-	}
 
 	// Use this for initialization
 	void Start()
@@ -105,6 +98,8 @@ public class InGameDebugUI : MonoBehaviour
 			CandyCave.mainPlayer.SetDestination(CandyCave.mainPlayer.GetPosition());
 			CandyCave.LevelUp();
 		};
+
+		instance = this;
 	}
 
 	void _SetLogText(string text)

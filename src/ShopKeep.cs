@@ -26,6 +26,7 @@ public class ShopKeep : MonoBehaviour
 			body.animation.CrossFade("shopkeep_"+animation, 0.4f);
 			duration = body.animation["shopkeep_"+animation].length;
 			playOnce = once;
+			timer = 0f;
 		}
 	}
 	
@@ -33,9 +34,7 @@ public class ShopKeep : MonoBehaviour
 	{
 		if(playOnce)
 		{
-			// Fixed step per frame, not Time.deltaTime, so how long a once animation lasts depends
-			// on frame rate.
-			timer += 0.02f;
+			timer += Time.deltaTime;
 			if(duration < timer)
 			{
 				Play("idle");

@@ -159,7 +159,7 @@ public class TopMenuBarUI : MonoBehaviour
 		premiumCandyText.textAnchor = TextAnchor.MiddleLeft;
 		premiumCandyText.SetFixedPosition(-0.28f, 0);
 		premiumCandyText.FitTextInside(candySizeBox, 0, .2f);
-		// The listener is never removed, so a destroyed bar leaves this delegate registered.
+		// CandyCave clears these listeners when the next level loads.
 		CandyCave.onGemChange.AddListener(delegate(int balance) {
 			premiumCandyText.text = balance + "";
 			premiumCandyText.FitTextInside(candySizeBox, 0, .2f);

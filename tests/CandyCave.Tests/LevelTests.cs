@@ -74,7 +74,11 @@ public class LevelTests
 	[Fact]
 	public void DebugPanelShowsTheNetworkAndLevelUpBringsTheNextLevel()
 	{
-		Play();
+		StartMenu(NewDataPath());
+		Driver.LoadScene(2);
+		// Before the panel's Start has made its texts, a call is ignored.
+		InGameDebugUI.SetLogText("early");
+		Driver.Run(0.2f);
 		Assert.True(Shows("ID: " + CandyCaveNet.GetNetworkID()));
 		Assert.True(Shows("LA: True"));
 		CandyCaveNet.instance.Publish("hello", new Map { { "a", 1 } }, false);
@@ -394,9 +398,9 @@ public class LevelTests
 		go.SetActive(true);
 		Driver.Frame();
 		keeper.Play("wave", true);
-		Driver.Run(4f);
+		Driver.Run(2.5f);
 		Assert.Equal("wave", keeper.currentAnimation);
-		Driver.Run(2f);
+		Driver.Run(1f);
 		Assert.Equal("idle", keeper.currentAnimation);
 		Assert.True(body.animation.IsPlaying("shopkeep_idle"));
 	}
