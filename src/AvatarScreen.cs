@@ -73,6 +73,8 @@ public class AvatarScreen : MonoBehaviour {
 	private bool tonicUI = false;
 		
 	private InventoryItem oldHair;
+	// Whether the old hair's button was hidden before the tonic UI hid it; CancelHair puts it back.
+	private bool oldHairHidden;
 	private InventoryItem newHair;
 	private GUIElement newHairBtn;
 	
@@ -898,6 +900,7 @@ public class AvatarScreen : MonoBehaviour {
 			
 			player.Attach(newHair);
 			if (oldHair != null) {
+				oldHairHidden = plrInv.btnDict[oldHair].hidden;
 				plrInv.btnDict[oldHair].hidden = true;
 				plrInv.btnDict[oldHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = true;
 			}
@@ -1015,6 +1018,8 @@ public class AvatarScreen : MonoBehaviour {
 		if (tonicUI) {
 			if (oldHair != null) {
 				player.Attach(oldHair);
+				plrInv.btnDict[oldHair].hidden = oldHairHidden;
+				plrInv.btnDict[oldHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = oldHairHidden;
 			} else {
 				player.Detach(ArmorType.Hair);
 			}

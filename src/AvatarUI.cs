@@ -74,6 +74,8 @@ public class AvatarUI : MonoBehaviour {
 	bool tonicUI = false;
 
 	InventoryItem oldHair;
+	// Whether the old hair's button was hidden before the tonic panel hid it; Cancel puts it back.
+	bool oldHairHidden;
 	InventoryItem newHair;
 	GUIElement newHairBtn;
 
@@ -860,6 +862,7 @@ public class AvatarUI : MonoBehaviour {
 			player.Attach(newHair);
 			
 			if(oldHair != null) {
+				oldHairHidden = plrInv.btnDict[oldHair].hidden;
 				plrInv.btnDict[oldHair].hidden = true;
 				plrInv.btnDict[oldHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = true;
 			}
@@ -973,6 +976,8 @@ public class AvatarUI : MonoBehaviour {
 			if(oldHair != null)
 			{
 				player.Attach(oldHair);
+				plrInv.btnDict[oldHair].hidden = oldHairHidden;
+				plrInv.btnDict[oldHair].transform.GetChild(0).GetComponent<GUIElement>().hidden = oldHairHidden;
 			} else {
 				player.Detach(ArmorType.Hair);
 			}

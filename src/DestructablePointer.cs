@@ -85,8 +85,8 @@ public class DestructablePointer : MonoBehaviour {
 				}
 				else 
 				{
-					// i starts at 1, so t always clamps to 1 and every segment gets scale 0.9.
-					float t = Mathf.Clamp01((1 + i));
+					// Segments grow along the pointer, from just above 0.7 to 0.9 at the last one.
+					float t = Mathf.Clamp01((float)i / segments.Count);
 					float scale = Mathf.Lerp(0.7f, 0.9f, t);
 					segment.transform.localScale = new Vector3(scale, scale, scale + 0.0001f);
 					segment.animation.Play();
