@@ -18,7 +18,7 @@ public class DeathUI : MonoBehaviour
 	public GUIElement image;
 	public GUIElement playAgain;
 	public GUIElement playAgainText;
-	public GUIElement underPlayAgainTextText;
+	public GUIElement underPlayAgainText;
 	public GUIElement home;
 	public GUIElement homeText;
 	public GUIElement underHomeText;
@@ -33,7 +33,7 @@ public class DeathUI : MonoBehaviour
 	/// Countdown start value. counter() shows 5,4,3,2,1, then "0", so leaveGame runs about six
 	/// seconds after OnDeath.
 	/// </summary>
-	private int anInt = 5;
+	private int secondsLeft = 5;
 	public bool counting = true;
 
     /// <summary>
@@ -58,7 +58,7 @@ public class DeathUI : MonoBehaviour
 
     public void OnDeath() {
 
-        Color lightblue = new Color(0.89803f, 0.41568f, 0.0196f);
+        Color orange = new Color(0.89803f, 0.41568f, 0.0196f);
         Color red = new Color(0.804f, 0.188f, 0.188f);
 
         // The dimmer is created first, and its z is set after baseImage exists so it sits 0.005
@@ -75,7 +75,7 @@ public class DeathUI : MonoBehaviour
         image.SetParent(baseImage);
         image.SetFixedPosition(-0.003f, 0.247f);
 
-        title = CreateTextWithUnderText("DeathTitleString", 0, 0, -2f, Color.white, lightblue);
+        title = CreateTextWithUnderText("DeathTitleString", 0, 0, -2f, Color.white, orange);
         title.SetParent(baseImage);
 
         // FitTextInside may change the text or scale, so SetUnderText must run afterwards to keep
@@ -108,7 +108,7 @@ public class DeathUI : MonoBehaviour
         countdown = GUI.Create("countdown-circle.png", "countdown-circle.png", 0, 0, -1f);
         countdown.SetParent(home);
         countdown.scale = 0.6f;
-        countdown.SetColor(lightblue);
+        countdown.SetColor(orange);
 		countdown.SetFixedPosition(0.356f, -0.072f);
 
 		// Placeholder text, replaced by the first counter() call in Step on the next coroutine
@@ -133,7 +133,7 @@ public class DeathUI : MonoBehaviour
         candyRightParent.scale = 2.1f;
 		
 		
-        candyCollected = CreateTextWithUnderText("CandyCollected", -0.36f, -0.1f, -2f, lightblue, Color.white);
+        candyCollected = CreateTextWithUnderText("CandyCollected", -0.36f, -0.1f, -2f, orange, Color.white);
         candyCollected.SetParent(baseImage);
         candyCollected.scale = 0.8f;
         // Repeats the position given to CreateTextWithUnderText, because SetParent changes the
@@ -142,37 +142,37 @@ public class DeathUI : MonoBehaviour
         candyCollected.FitTextInside(candyLeftParent, 0, 0.5f, true);
         SetUnderText(candyCollected);
 
-        GUIElement enemiesDefeatedString = CreateTextWithUnderText("ENEMIES_KILLED", 0, 0, -2f, lightblue, Color.white);
+        GUIElement enemiesDefeatedString = CreateTextWithUnderText("ENEMIES_KILLED", 0, 0, -2f, orange, Color.white);
         enemiesDefeatedString.SetParent(baseImage);
         enemiesDefeatedString.scale = 0.8f;
         enemiesDefeatedString.SetFixedPosition(-0.36f, -0.23f);
         enemiesDefeatedString.FitTextInside(candyLeftParent, 0, 0.5f, true);
         SetUnderText(enemiesDefeatedString);
 
-        string cc = CandyCave.candyEarnedThisRun.ToString()+"";
-        candyCollectedSum = CreateTextWithUnderText(cc, 0, 0, -2f, Color.white, lightblue);
+        string cc = CandyCave.candyEarnedThisRun.ToString();
+        candyCollectedSum = CreateTextWithUnderText(cc, 0, 0, -2f, Color.white, orange);
         candyCollectedSum.SetParent(baseImage);
         candyCollectedSum.scale = 0.85f;
         candyCollectedSum.SetFixedPosition(0.24f, -0.1f);
         candyCollectedSum.FitTextInside(candyRightParent, 0, 0.5f, true);
         SetUnderText(candyCollectedSum);
 
-        string ed = CandyCave.enemiesDefeatedThisRun.ToString() + "";
-        GUIElement enemiesDefeated = CreateTextWithUnderText(ed, 0, 0, -2f, Color.white, lightblue);
+        string ed = CandyCave.enemiesDefeatedThisRun.ToString();
+        GUIElement enemiesDefeated = CreateTextWithUnderText(ed, 0, 0, -2f, Color.white, orange);
         enemiesDefeated.SetParent(baseImage);
         enemiesDefeated.scale = 0.85f;
         enemiesDefeated.SetFixedPosition(0.24f, -0.23f);
         enemiesDefeated.FitTextInside(candyRightParent, 0, 0.5f, true);
         SetUnderText(enemiesDefeated);
 
-        GUIElement levelReached = CreateTextWithUnderText("LevelReached", 0, 0, -2f, lightblue, Color.white);
+        GUIElement levelReached = CreateTextWithUnderText("LevelReached", 0, 0, -2f, orange, Color.white);
         levelReached.SetParent(baseImage);
         levelReached.SetFixedPosition(-0.36f, -0.36f);
         levelReached.scale = 0.8f;
         levelReached.FitTextInside(candyLeftParent, 0, 0.5f, true);
         SetUnderText(levelReached);
 
-        GUIElement levelReachedSum = CreateTextWithUnderText(""+CandyCave.world.level, 0, 0, -2f, Color.white, lightblue);
+        GUIElement levelReachedSum = CreateTextWithUnderText(""+CandyCave.world.level, 0, 0, -2f, Color.white, orange);
         levelReachedSum.SetParent(baseImage);
         levelReachedSum.SetFixedPosition(-0.13f, -0.36f);
         levelReachedSum.scale = 0.85f;
@@ -189,14 +189,14 @@ public class DeathUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the current value and decrements while anInt &gt;= 1. At 0 it clears counting and
+    /// Returns the current value and decrements while secondsLeft &gt;= 1. At 0 it clears counting and
     /// returns "0", so Step writes "0", waits one more second, and then exits.
     /// </summary>
     public string counter() {
         string text = "";
-        if (anInt >= 1) {
-            text = anInt+"";
-            anInt -= 1;
+        if (secondsLeft >= 1) {
+            text = secondsLeft+"";
+            secondsLeft -= 1;
             return text;
         } else {
             counting = false;

@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class death : MonoBehaviour {
 	
-	public GUIElement title, underTitle, image, playAgain, playAgainText, underPlayAgainTextText, home, homeText, underHomeText, totalCandy, 
+	public GUIElement title, underTitle, image, playAgain, playAgainText, underPlayAgainText, home, homeText, underHomeText, totalCandy, 
 				underTotalCandy, candyCollected, underCandyCollected, underTotalCandySum, totalCandySum, underCandyCollectedSum, candyCollectedSum;
 	
 	public GameObject dimmer;
@@ -16,7 +16,7 @@ public class death : MonoBehaviour {
 	/// Seconds left on the countdown. It is never reset here, so a second OnDeath on the same
 	/// component starts at 0 and leaves about one second later.
 	/// </summary>
-	private int anInt = 5; 
+	private int secondsLeft = 5; 
 	public bool counting = true;
 	
 	/// <summary>
@@ -40,10 +40,8 @@ public class death : MonoBehaviour {
 	}
 	
 	public void OnDeath() {
-		Color red = new Color (0.89803f, 0.41568f, 0.01960f);
-		// The names do not match the values: "red" is orange and "green" is red. Callers use them
-		// as they stand.
-		Color green = new Color (0.804f, 0.188f, 0.188f, 1);
+		Color orange = new Color (0.89803f, 0.41568f, 0.01960f);
+		Color red = new Color (0.804f, 0.188f, 0.188f, 1);
 		
 		dimmer = GUI.CreateDimmer(0);
 		baseImage = GUI.Create("death-next-level-screen-blank.png", "death-next-level-screen-blank.png", 0, 0, -10);
@@ -55,7 +53,7 @@ public class death : MonoBehaviour {
 		image.SetParent(baseImage);
 		image.SetFixedPosition(-0.003f, 0.247f);
 		
-		title = CreateTextWithUnderText("DeathTitleString", 0f, 0f, -2f, Color.white, red);
+		title = CreateTextWithUnderText("DeathTitleString", 0f, 0f, -2f, Color.white, orange);
 		title.SetParent(baseImage);
 		// Fitting can replace or resize the text, so SetUnderText runs after it to copy the final
 		// text into the shadow.
@@ -76,7 +74,7 @@ public class death : MonoBehaviour {
 		home.onTouchUpInside += delegate(GUIElement sender) {
 			leaveGame();
 		};
-		homeText = CreateTextWithUnderText("homeButton", 0, 0, -2, Color.white, green);
+		homeText = CreateTextWithUnderText("homeButton", 0, 0, -2, Color.white, red);
 		homeText.SetParent (home);
 		homeText.SetFixedPosition (0, 0);
 		homeText.textAnchor = TextAnchor.MiddleCenter;
@@ -89,7 +87,7 @@ public class death : MonoBehaviour {
 		countdown = GUI.Create("countdown-circle.png","countdown-circle.png", 0,0,-1);		
 		countdown.SetParent(home);
 		countdown.scale = 0.6f;
-		countdown.SetColor(red, 255);
+		countdown.SetColor(orange, 255);
 		countdown.SetFixedPosition(0.356f, -0.072f);
 		// Shows "-1" until the first tick of Step writes "5".
 		count = GUI.CreateText("-1", 0,0,-2);
@@ -107,14 +105,14 @@ public class death : MonoBehaviour {
 		textContainer2.SetFixedPosition(0.3267f, -0.106f);
 		textContainer2.scale = 2.1f;
 		
-		candyCollected = CreateTextWithUnderText("CandyCollected", -0.36f, -0.1f, -2f, red, Color.white);
+		candyCollected = CreateTextWithUnderText("CandyCollected", -0.36f, -0.1f, -2f, orange, Color.white);
 		candyCollected.SetParent (baseImage);
 		candyCollected.scale = 0.8f;
 		candyCollected.SetFixedPosition (-0.36f, -0.1f);
 		candyCollected.FitTextInside(textContainer, 0f, 0.5f, true);
 		SetUnderText(candyCollected);
 		
-		GUIElement killed = CreateTextWithUnderText("ENEMIES_KILLED", 0, 0, -2, red, Color.white);
+		GUIElement killed = CreateTextWithUnderText("ENEMIES_KILLED", 0, 0, -2, orange, Color.white);
 		killed.SetParent (baseImage);
 		killed.scale = 0.8f;
 		killed.SetFixedPosition (-0.36f, -0.23f);
@@ -123,7 +121,7 @@ public class death : MonoBehaviour {
 		
 		
 		string sumCandyCollect = CandyCave.candyEarnedThisRun + string.Empty;
-		candyCollectedSum = CreateTextWithUnderText(sumCandyCollect, 0, 0, -2, Color.white, red);
+		candyCollectedSum = CreateTextWithUnderText(sumCandyCollect, 0, 0, -2, Color.white, orange);
 		candyCollectedSum.SetParent (baseImage);
 		candyCollectedSum.scale = 0.85f;
 		candyCollectedSum.SetFixedPosition (0.24f, -0.1f);
@@ -132,21 +130,21 @@ public class death : MonoBehaviour {
 		
 		
 		string sumEnemiesKilled = CandyCave.enemiesDefeatedThisRun + string.Empty;
-		GUIElement enemiesKilledTotal = CreateTextWithUnderText(sumEnemiesKilled, 0, 0, -2, Color.white, red);
+		GUIElement enemiesKilledTotal = CreateTextWithUnderText(sumEnemiesKilled, 0, 0, -2, Color.white, orange);
 		enemiesKilledTotal.SetParent (baseImage);
 		enemiesKilledTotal.scale = 0.85f;
 		enemiesKilledTotal.SetFixedPosition (0.24f, -0.23f);
 		enemiesKilledTotal.FitTextInside(textContainer2, 0f, 0.5f, true);
 		SetUnderText(enemiesKilledTotal);
 		
-		GUIElement levelReached = CreateTextWithUnderText("LevelReached", 0, 0, -2, red, Color.white);
+		GUIElement levelReached = CreateTextWithUnderText("LevelReached", 0, 0, -2, orange, Color.white);
 		levelReached.SetParent (baseImage);
 		levelReached.SetFixedPosition (-0.36f, -0.36f);
 		levelReached.scale = 0.8f;
 		levelReached.FitTextInside(textContainer, 0f, 0.5f, true);
 		SetUnderText(levelReached);
 		
-		GUIElement levelReachedValue = CreateTextWithUnderText(CandyCave.world.level + string.Empty, 0, 0, -2, Color.white, red);
+		GUIElement levelReachedValue = CreateTextWithUnderText(CandyCave.world.level + string.Empty, 0, 0, -2, Color.white, orange);
 		levelReachedValue.SetParent (baseImage);
 		levelReachedValue.SetFixedPosition (-0.13f, -0.36f);
 		levelReachedValue.scale = 0.85f;
@@ -161,9 +159,9 @@ public class death : MonoBehaviour {
 	public string counter(){
 		string response = string.Empty;
 		// Shows 5, 4, 3, 2, 1 on successive calls. The sixth call returns "0" and stops the loop.
-		if (anInt>=1) {
-			response = anInt + string.Empty;
-			anInt = anInt-1;
+		if (secondsLeft>=1) {
+			response = secondsLeft + string.Empty;
+			secondsLeft = secondsLeft-1;
 			return response;
 		} else {
 			counting = false;

@@ -12,11 +12,11 @@ public class levelUp : MonoBehaviour {
 	public bool counting = true;
 	public GameObject dimmer;
 	private bool hiding;
-	private int anInt = 5; 
+	private int secondsLeft = 5; 
 	
 	public void LevelUpStart(){
 		// The countdown is reset so the screen can be opened again on the same component.
-		anInt = 5;
+		secondsLeft = 5;
 		counting = true;
 		dimmer = GUI.CreateDimmer(0);
 		// Shadow offset in the parent's local units, shared by every shadow on this screen.
@@ -58,11 +58,11 @@ public class levelUp : MonoBehaviour {
 		underNextLevelText.textColor = new Color (0.09803f, 0.6f, 0.37254f);
 		underNextLevelText.SetFixedPosition (fixValue, fixValue);
 		
-		Color red = new Color (0.89803f, 0.41568f, 0.01960f);
+		Color orange = new Color (0.89803f, 0.41568f, 0.01960f);
 		countdown = GUI.Create("countdown-circle.png","countdown-circle.png", 0,0,-1);		
 		countdown.SetParent(nextLevel);
 		countdown.scale = 0.6f;
-		countdown.SetColor(red, 255);
+		countdown.SetColor(orange, 255);
 		countdown.SetFixedPosition(0.356f, -0.072f);
 		
 		candy = GUI.Create ("candy-xlarge.png", "candy-xlarge.png", 0, 0, -2);
@@ -82,7 +82,7 @@ public class levelUp : MonoBehaviour {
 		underKills = GUI.CreateText (kills.text, 0, 0, 1);
 		underKills.scale = kills.scale;
 		underKills.SetParent (kills);
-		underKills.textColor = red;
+		underKills.textColor = orange;
 		underKills.textAnchor = TextAnchor.MiddleLeft;
 		underKills.SetFixedPosition (fixValue, fixValue);
 		
@@ -99,7 +99,7 @@ public class levelUp : MonoBehaviour {
 		underCandyCollectedSum = GUI.CreateText (candyCollectedSum.text, 0, 0, 1);
 		underCandyCollectedSum.scale = candyCollectedSum.scale;
 		underCandyCollectedSum.SetParent (candyCollectedSum);
-		underCandyCollectedSum.textColor = red;
+		underCandyCollectedSum.textColor = orange;
 		underCandyCollectedSum.textAnchor = TextAnchor.MiddleLeft;
 		underCandyCollectedSum.SetFixedPosition (fixValue, fixValue);
 		
@@ -116,7 +116,7 @@ public class levelUp : MonoBehaviour {
 		GUIElement underNextCheckpoint = GUI.CreateText(nextCheckpoint.text, 0, 0, 1);
 		underNextCheckpoint.SetParent(nextCheckpoint);
 		underNextCheckpoint.transform.localScale = Vector3.one;
-		underNextCheckpoint.textColor = red;
+		underNextCheckpoint.textColor = orange;
 		underNextCheckpoint.SetFixedPosition(fixValue, fixValue);
 		
 		Instantiate (effect, Vector3.zero, Quaternion.identity);
@@ -124,23 +124,23 @@ public class levelUp : MonoBehaviour {
 		CandyCave.PlayAudio("levelupSound");
 		
 		// When the next level is itself the checkpoint, the panel is tinted and the title changes.
-		// The shadows turn orange to match.
+		// The shadows turn red-orange to match.
 		if(nextLevelNumber == CandyCave.GetNextCheckpoint()){
 			// White minus half of green gives (1, 0.5, 1, 0.5). The next line forces the alpha
 			// back to 1.
-			Color green = Color.white - Color.green*0.5f;
-			green = new Color(green.r, green.g, green.b, 1);
-			Color orange = new Color(0.89411765f, 0.20784314f, 0.019607844f, 1);
-			baseImage.SetColor(green, 255);
+			Color tint = Color.white - Color.green*0.5f;
+			tint = new Color(tint.r, tint.g, tint.b, 1);
+			Color redOrange = new Color(0.89411765f, 0.20784314f, 0.019607844f, 1);
+			baseImage.SetColor(tint, 255);
 			title.SetText("WAYPOINT_REACHED");
 			// The new title is fitted again and then copied to its shadow, which does not follow
 			// the title's text by itself.
 			title.FitTextInside(image, 5, 1, true);
 			underTitle.text = title.text;
-			underTitle.textColor = orange;
-			underNextCheckpoint.textColor = orange;
-			underCandyCollectedSum.textColor = orange;
-			underKills.textColor = orange;
+			underTitle.textColor = redOrange;
+			underNextCheckpoint.textColor = redOrange;
+			underCandyCollectedSum.textColor = redOrange;
+			underKills.textColor = redOrange;
 		}
 		
 		StartCoroutine(Step ());
@@ -148,9 +148,9 @@ public class levelUp : MonoBehaviour {
 	
 	public string counter(){
 		string response = string.Empty;
-		if (anInt>=1) {
-			response = anInt + string.Empty;
-			anInt = anInt-1;
+		if (secondsLeft>=1) {
+			response = secondsLeft + string.Empty;
+			secondsLeft = secondsLeft-1;
 			return response;
 		} else {
 			counting = false;
@@ -174,7 +174,7 @@ public class levelUp : MonoBehaviour {
 	}
 	
 	public void show(){
-		anInt = 5;
+		secondsLeft = 5;
 		counting = true;
 		baseImage.gameObject.SetActive(true);
 		
