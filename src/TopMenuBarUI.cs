@@ -132,8 +132,6 @@ public class TopMenuBarUI : MonoBehaviour
 		candySizeBox.SetParent(upperBar);
 		candySizeBox.SetFixedPosition(0f, 0);
 		candySizeBox.scale = 2.2f;
-		int candy = 0;
-		int gems = 0;
 		//blue
 		GUIElement blueSign = GUI.Create("plus-icon.png", "plus-icon.png", 0f, 0f, -1f);	
 		blueSign.SetParent(upperBar);
@@ -152,8 +150,7 @@ public class TopMenuBarUI : MonoBehaviour
 		// Both the starting value and the change listener are needed: the listener only covers
 		// later changes.
 		lastGem = CandyCave.instance.identity.GetGems();
-		gems = lastGem;
-		premiumCandyText = GUI.CreateText(gems.ToString(), 0f, 0f, -1f);
+		premiumCandyText = GUI.CreateText(lastGem.ToString(), 0f, 0f, -1f);
 		premiumCandyText.SetParent(upperBar);
 		premiumCandyText.scale = .6f;
 		premiumCandyText.textAnchor = TextAnchor.MiddleLeft;
@@ -178,8 +175,7 @@ public class TopMenuBarUI : MonoBehaviour
 			CandyCave.OpenBank();
 		};
 		lastCandy = CandyCave.instance.identity.GetCandy();
-		candy = lastCandy;
-		candyText = GUI.CreateText(candy.ToString(), 0f, 0f, -1f);
+		candyText = GUI.CreateText(lastCandy.ToString(), 0f, 0f, -1f);
 		candyText.SetParent(upperBar);
 		candyText.scale = .6f;
 		candyText.textAnchor = TextAnchor.MiddleLeft;

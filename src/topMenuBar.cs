@@ -131,29 +131,27 @@ public class topMenuBar : MonoBehaviour {
 		candySizeBox.SetFixedPosition(0, 0);
 		candySizeBox.scale = 2.2f;
 
-		// candy counter button.
-		GUIElement candyBalloon = GUI.Create("plus-icon.png", "plus-icon.png", 0, 0, -1);
-		candyBalloon.SetParent(upperBar);
-		candyBalloon.SetFixedPosition(-0.056f, 0f);
-		candyBalloon.passthrough = true;
+		// gem counter button.
+		GUIElement gemBalloon = GUI.Create("plus-icon.png", "plus-icon.png", 0, 0, -1);
+		gemBalloon.SetParent(upperBar);
+		gemBalloon.SetFixedPosition(-0.056f, 0f);
+		gemBalloon.passthrough = true;
 		
-		GUIElement candyCounter = GUI.Create("square.png", "square.png", 0, 0, -1);
-		candyCounter.transform.localScale = new Vector3(5, 2, 0.305f);
-		candyCounter.SetParent(upperBar);
-		candyCounter.SetFixedPosition(-0.2072760f, 0.0003081560f);
-		candyCounter.renderer.enabled = false;
+		GUIElement gemButton = GUI.Create("square.png", "square.png", 0, 0, -1);
+		gemButton.transform.localScale = new Vector3(5, 2, 0.305f);
+		gemButton.SetParent(upperBar);
+		gemButton.SetFixedPosition(-0.2072760f, 0.0003081560f);
+		gemButton.renderer.enabled = false;
 		
 		
-		// The counter itself is invisible and only serves as the tap area over its icon.
-		candyCounter.onTouchUpInside += sender => {
+		// The button itself is invisible and only serves as the tap area over its icon.
+		gemButton.onTouchUpInside += sender => {
 			CandyCave.OpenPremiumBank();
 		};
 		
 		lastGem = CandyCave.instance.identity.GetGems();
 
-		string gemCounter = premiumCounter(lastGem);
-		
-		premiumCandyText = GUI.CreateText(gemCounter, 0f, 0f);
+		premiumCandyText = GUI.CreateText(premiumCounter(lastGem), 0f, 0f);
 		premiumCandyText.SetParent(upperBar);
 		premiumCandyText.scale = 0.6f;
 		premiumCandyText.textAnchor = TextAnchor.MiddleRight;
@@ -168,29 +166,27 @@ public class topMenuBar : MonoBehaviour {
 		
 		
 		
-		// gem counter button.
-		GUIElement gemBalloon = GUI.Create("plus-icon.png", "plus-icon.png", 0, 0, -1);
-		gemBalloon.SetParent(upperBar);
-		gemBalloon.SetFixedPosition(0.35f, 0f);
-		gemBalloon.passthrough = true;
+		// candy counter button.
+		GUIElement candyBalloon = GUI.Create("plus-icon.png", "plus-icon.png", 0, 0, -1);
+		candyBalloon.SetParent(upperBar);
+		candyBalloon.SetFixedPosition(0.35f, 0f);
+		candyBalloon.passthrough = true;
 		
-		GUIElement gemCounterBackground = GUI.Create("square.png", "square.png", 0, 0, -1);
-		gemCounterBackground.transform.localScale = new Vector3(5, 2, 0.305f);
-		gemCounterBackground.SetParent(upperBar);
-		gemCounterBackground.SetFixedPosition(0.2f, 0f);
-		gemCounterBackground.renderer.enabled = false;
+		GUIElement candyButton = GUI.Create("square.png", "square.png", 0, 0, -1);
+		candyButton.transform.localScale = new Vector3(5, 2, 0.305f);
+		candyButton.SetParent(upperBar);
+		candyButton.SetFixedPosition(0.2f, 0f);
+		candyButton.renderer.enabled = false;
 		
 		
-		gemCounterBackground.onTouchUpInside += sender => {
+		candyButton.onTouchUpInside += sender => {
 			CandyCave.OpenBank();
 		};
 		
 		
 		lastCandy = CandyCave.instance.identity.GetCandy();
 		
-		string candyCounter2 = counter(lastCandy);
-		
-		candyText = GUI.CreateText(candyCounter2, 0f, 0f);
+		candyText = GUI.CreateText(counter(lastCandy), 0f, 0f);
 		candyText.SetParent(upperBar);
 		candyText.scale = 0.6f;
 		candyText.textAnchor = TextAnchor.MiddleRight;
@@ -361,7 +357,7 @@ public class topMenuBar : MonoBehaviour {
 		var d=1;
 		for (int i = 0; i<12; i++)
 		{
-			NamesForCredits [i] = GUI.CreateText (names[i].ToString(), 0, 0, -7);
+			NamesForCredits [i] = GUI.CreateText (names[i], 0, 0, -7);
 			NamesForCredits [i].SetParent (creditsPage);
 			NamesForCredits [i].scale = 0.8f;
 
