@@ -6,7 +6,7 @@ public class InGameHomeButton : MonoBehaviour {
 	/// True means no popup movement is running; it is cleared while the popup slides and set again
 	/// when the slide finishes.
 	/// </summary>
-	private bool moving = true;
+	private bool canMove = true;
 
 	public GUIElement homeFiller;
 	public GUIElement homeHolder;
@@ -84,15 +84,15 @@ public class InGameHomeButton : MonoBehaviour {
 	{
 		// Ignored while a slide is running or when the popup is already shown, so repeated taps
 		// cannot push it further.
-		if (moving )
+		if (canMove )
 		{
 			if(!on)
 			{
-				moving = false;
+				canMove = false;
 				// Moves up by three times the inventory open constant; CloseHomePage moves down by
 				// the same amount, so the two must stay equal.
 				popup.TransitionTo(1f, popup.position + Vector2.up * inventory.openConstant * 3f, -99999f, Easing.Quintic.easeInOut, (GUIElement self) => {
-				moving = true;
+				canMove = true;
 				});
 				on = true;
 			}
@@ -103,11 +103,11 @@ public class InGameHomeButton : MonoBehaviour {
 	{
 		// Unlike opening, closing does not check on, so closing an already closed popup pushes it
 		// down once more.
-		if(moving)
+		if(canMove)
 		{
-			moving = false;
+			canMove = false;
 			popup.TransitionTo(1f, popup.position - Vector2.up * inventory.openConstant * 3f, -99999f, Easing.Quintic.easeInOut, (GUIElement self) => {
-				moving = true;
+				canMove = true;
 			});
 			on = false;
 		}

@@ -47,16 +47,16 @@ public class ItemTests : MonoBehaviour {
 	
 	private void LoadEnemiesDropsList() {
 		enemyDrops = new List<string>();
-		Enemy dropContents;
+		Enemy enemyComponent;
 		Stats enemyStats;
 		
 		Hashtable enemyStatTable = Enemy.GetEnemyStats();
 		
 		foreach (GameObject enemy in world.enemyPrefabs) {
-			dropContents = enemy.GetComponent<Enemy>();
+			enemyComponent = enemy.GetComponent<Enemy>();
 			// Every enemy prefab needs an Enemy component and an entry in the stat table, or this
 			// line throws.
-			enemyStats = new Stats((Hashtable) enemyStatTable[dropContents.EnemyID]);
+			enemyStats = new Stats((Hashtable) enemyStatTable[enemyComponent.EnemyID]);
 			foreach (string id in enemyStats.drops.Keys) {
 				if (!enemyDrops.Contains(id)) {
 					enemyDrops.Add(id);

@@ -50,17 +50,17 @@ public class StateMachine
 	public float ChangeState(int newState)
 	{
 		// Invoke exit method and then enter method.
-		int index = size+newState;
+		int enterIndex = size+newState;
 		// The exit index is taken from the old state before it is overwritten.
-		int index2 = size+size+state;
+		int exitIndex = size+size+state;
 		
 		state = newState;
-		if(actions[index2] != null) {
-			actions[index2].Invoke();
+		if(actions[exitIndex] != null) {
+			actions[exitIndex].Invoke();
 		}
 		
 		// onEnter runs through TakeAction, so its return value schedules the first action.
-		TakeAction(index);
+		TakeAction(enterIndex);
 		return -1.0f;
 	}
 	
