@@ -738,7 +738,7 @@ public class ForgeUI : MonoBehaviour {
 			int reward = 0;
 			string reward_type = null;
 			RecipeSetReward setReward = null;
-			bool isReward = false;
+			bool isGems = false;
 			// The header shows the collect reward until that reward is taken, then the master
 			// reward, then nothing.
 			if(!recipeBook.HasGottenCollectedReward(set.id)) {
@@ -752,7 +752,7 @@ public class ForgeUI : MonoBehaviour {
 				// Gem rewards take priority: candy is shown only when the reward has no gems.
 				if(setReward.gems > 0) {
 					reward = setReward.GetGemReward();
-					isReward = true;
+					isGems = true;
 				} else if(setReward.candy > 0) {
 					reward = setReward.GetCandyReward();
 				}
@@ -774,7 +774,7 @@ public class ForgeUI : MonoBehaviour {
 			rewardText.SetFixedPosition(-0.20f, 0);
 
 			ForgeRecipeSetUI ui = new ForgeRecipeSetUI(holder, headerBack, rewardIcon, rewardAmount, rewardText, recipeItemBoxes, rings, newTags);
-			ui.SetHeader(reward_type, reward, isReward);
+			ui.SetHeader(reward_type, reward, isGems);
 
 
 			headerBack.onTouchUpInside += delegate(GUIElement sender) {
@@ -1153,13 +1153,13 @@ public class ForgeUI : MonoBehaviour {
 			// Maps the clamped icon position onto a scroll fraction: y = 0.3275 (top) gives 0, y =
 			// -0.3275 (bottom) gives 1, y = 0 gives 0.5. The span 0.655 is twice the clamp limit,
 			// so the fraction stays within 0..1.
-			float percent = (((float)scrollIcon.fixedPosition.y) + 0.327500f)/0.655f*-1f + 1f;
+			float percent = (scrollIcon.fixedPosition.y + 0.327500f)/0.655f*-1f + 1f;
 			recipesScrollBox.SetScrollPosition(percent);
 		} else {
 			float percent = recipesScrollBox.GetScrollPosition();
 			// Inverse of the drag mapping, so the icon follows the scroll view when it is moved by
 			// other means: percent 0 puts the icon at 0.3275, percent 1 at -0.3275.
-			float iconPosition = (((float)percent)*0.655f - 0.327500f)*-1f;
+			float iconPosition = (percent*0.655f - 0.327500f)*-1f;
 			scrollIcon.SetFixedPosition(0, iconPosition);
 		}
 	}
@@ -1191,8 +1191,6 @@ public class ForgeUI : MonoBehaviour {
 		}
 	}
 
-	static TouchEventCallback hc;
-
 	public static void Show(float speed = 1) {
 		if(instance != null) {
 			instance._Show(speed);
@@ -1222,8 +1220,6 @@ public class ForgeUI : MonoBehaviour {
 		}
 	}
 
-	static OnCompleteDelegate hd;
-	
 	public static void Hide(float speed = 1) {
 		if(instance != null) {
 			instance._Hide(speed);
@@ -1244,8 +1240,6 @@ public class ForgeUI : MonoBehaviour {
 			});
 		}
 	}
-
-	static OnCompleteDelegate he;
 
 	private void ShowForge() {
 		if(!inForgeSection) {
@@ -1370,7 +1364,7 @@ public class ForgeUI : MonoBehaviour {
 		if(s < 10) {
 			text += "0";
 		}
-		text += s+"";
+		text += s;
 		return text;
 	}
 

@@ -25,8 +25,6 @@ public class InGameDebugUI : MonoBehaviour
 
 	private GUIElement authorityText;
 
-	private static TouchEventCallback hw = null;
-
 	/// <summary>
 	/// Starts true because the log box is created visible in Start.
 	/// </summary>
@@ -107,10 +105,9 @@ public class InGameDebugUI : MonoBehaviour
 		// Strings of 16 characters or fewer are shown unchanged.
 		if (text.Length > 16)
 		{
-			string t = text;
 			// Puts a newline after every 17 characters; a 40 character string becomes lines of 17,
 			// 17 and 6.
-			text = new System.Text.RegularExpressions.Regex("(.{16}.)").Replace(t, "$1\n");
+			text = new System.Text.RegularExpressions.Regex("(.{16}.)").Replace(text, "$1\n");
 		}
 		logText.SetText (text);
 	}
