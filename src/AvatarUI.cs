@@ -196,10 +196,10 @@ public class AvatarUI : MonoBehaviour {
 
 		// Slots 2, 4, 5 and 7 get no parent here; an equipped item of one of those types is
 		// parented to whatever equipParents already holds for that index.
-		plrInv.equipParents[0] = hat;
-		plrInv.equipParents[1] = coat;
-		plrInv.equipParents[3] = boots;
-		plrInv.equipParents[6] = pants;
+		plrInv.equipParents[(int)ArmorType.Hat] = hat;
+		plrInv.equipParents[(int)ArmorType.Coat] = coat;
+		plrInv.equipParents[(int)ArmorType.Boots] = boots;
+		plrInv.equipParents[(int)ArmorType.Pants] = pants;
 		
 		// Eight slots, indexed by (int)ArmorType; the equipment listener and CheckEquipped both
 		// rely on this size.
@@ -280,8 +280,8 @@ public class AvatarUI : MonoBehaviour {
 		skin = new Texture2D(256, 1);
 
 		for(int i = 0 ; i < skin.width; i++) {
-			skin.SetPixel(i, 0, CandyCave.GetSkintone((float)i/(float)skin.width));
-			hairTex.SetPixel(i, 0, CandyCave.GetNaturalHairColor((float)i/(float)hairTex.width));
+			skin.SetPixel(i, 0, CandyCave.GetSkintone((float)i/skin.width));
+			hairTex.SetPixel(i, 0, CandyCave.GetNaturalHairColor((float)i/hairTex.width));
 		}
 
 		skin.Apply();
@@ -1000,7 +1000,7 @@ public class AvatarUI : MonoBehaviour {
 			if(item.description.armorType == ArmorType.Hair) {
 				UseHairTonic(item, plrInv.btnDict[item]);
 				plrInv.btnDict[item].onTutorialTouchUpInside.Broadcast();
-			} else if (item.type == ItemType.Clothing || (int)item.type == 0){
+			} else if (item.type == ItemType.Clothing || item.type == ItemType.Equipment){
 				plrInv.Equip(item, .4f);
 			}
 		}

@@ -929,7 +929,7 @@ public class CandyCave : MonoBehaviour {
 
     public static int GetNextCheckpointFromHere(int level)
     {
-        int lastCheckpoint = (int)Mathf.Floor((float)level / (float)distanceBetweenCheckpoints);
+        int lastCheckpoint = (int)Mathf.Floor((float)level / distanceBetweenCheckpoints);
         return ((lastCheckpoint * distanceBetweenCheckpoints) + distanceBetweenCheckpoints);
     }
 
@@ -1305,8 +1305,7 @@ public class CandyCave : MonoBehaviour {
             bool success = !e.Cancelled && e.Error == null;
             if (success && e.Result != null)
             {
-                string res = e.Result;
-                if (Int32.TryParse(res, out latestVersion))
+                if (Int32.TryParse(e.Result, out latestVersion))
                 {
                     CandyCaveFile.Save(VERSION_FILE_PATH, e.Result); //Update local file!
                 }

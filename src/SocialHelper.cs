@@ -136,7 +136,7 @@ public class SocialHelper
 			var status = (AchievementStatus)(int)(instance.achievements[name] ?? AchievementStatus.None);
 			if (status == AchievementStatus.None) {
 			CandyCave.Log("Earning Achievement: " + name);
-				instance.achievements[name] = 1;
+				instance.achievements[name] = (int)AchievementStatus.Earned;
 				shouldSave = true;
 			}
 		}

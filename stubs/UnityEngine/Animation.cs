@@ -100,8 +100,7 @@ namespace UnityEngine
 			get
 			{
 				if (current == null) return false;
-				WrapMode w = current.wrapMode;
-				return w == WrapMode.Loop || current.time < current.length;
+				return current.wrapMode == WrapMode.Loop || current.time < current.length;
 			}
 		}
 		public bool IsPlaying(string name) { return isPlaying && current.name == name; }
